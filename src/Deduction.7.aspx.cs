@@ -1,0 +1,129 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using Jalsano.Framework;
+using Jalsano.TDS.BusinessLayer.Exceptions;
+using Jalsano.TDS.BusinessObjects;
+using Jalsano.TDS.BusinessLayer.Facade;
+using Jalsano.TDS.BusinessObjects.EReturn;
+using Jalsano.TDS.Web;
+using System.Collections.Generic;
+
+public partial class Correction_Deduction : BasePage
+{
+
+    #region variables
+       Jalsano.Framework.FormType _formType = Jalsano.Framework.FormType.NA;
+       Jalsano.Framework.Quarter _quarter = Jalsano.Framework.Quarter.NA;
+       string _IsCorrEreturn = "";
+
+        /// <summary>
+        /// Static field: one value shared by every request and user of this page type in the app
+        /// domain, not per session.
+        /// </summary>
+        static int totalDedRowCount = 0;
+        string filedDate = string.Empty;
+        List<int> UpdatedItems=new List<int>();
+        /// <summary>
+        /// Static, so resetting it here affects all concurrent users of the page; every search,
+        /// open and close sets it back to 0.
+        /// </summary>
+        static int editClicked = 0;
+       
+    #endregion
+
+    #region page events
+
+        protected void btnSearch_Click(object sender, EventArgs e)
+        {
+            int intTotalRecordsCount = 0;
+
+            editClicked = 0;
+
+            // The updated rows are loaded before the count is taken and the status is updated, and
+            // both read the same search textboxes. ClearAllControls must therefore run last, or
+            // the count would match a different filter.
+            LoadUpdatedDeductions(1, 10, hdnUpdateItems.Value, hdnDelete.Value, hdnExcludedItems.Value, hdnUnlinkedDedItems.Value);
+
+            intTotalRecordsCount = GetDeductionsCount();
+
+            // Starts at page 1 with a page size of 10, matching the load call above.
+            UpdateStatusOfUpdatedDeds(1, intTotalRecordsCount, 10);
+            ClearAllControls();
+
+            navPanel.Visible = true;
+            tblPagination.Visible = true;
+        }
+
+        protected void btnClose1_Click(object sender, EventArgs e)
+        {
+            editClicked = 0;
+            ClearSearch();
+        }
+
+        private void ClearSearch()
+        {
+            txtSearchName.Text = string.Empty;
+            txtSearchPaidDateFrom.Text = string.Empty;
+            txtSearchPaidDateTo.Text = string.Empty;
+            txtSearchAmountFrom.Text = string.Empty;
+            txtSearchAmountTo.Text = string.Empty;
+            txtSrchTaxDeductedFrom.Text = string.Empty;
+            txtSrchTaxDeductedTo.Text = string.Empty;
+            txtSrchTaxDateFrom.Text = string.Empty;
+            txtSrchTaxDateTo.Text = string.Empty;
+            txtSearchDedSerialNo.Text = string.Empty;
+            txtSection.Text = string.Empty;
+            ddlSearchPAN.SelectedIndex = 0;
+        }
+
+        protected void updatePanelDeduction_Load(object sender, EventArgs e)
+        {
+            // The same empty key is used for both scripts, and exactly one of them is registered
+            // per load. The first render calls SetStatus and postbacks call
+            // SetSearchPanelVisibility.
+            if (!IsPostBack)
+                ScriptManager.RegisterStartupScript(this, typeof(Page), "", "SetStatus();", true);
+            else
+                ScriptManager.RegisterStartupScript(this, typeof(Page), "", "SetSearchPanelVisibility();", true);
+        }
+        
+        private int GetDeductionsCount()
+        {
+            // Each search textbox is trimmed and converted before it is sent to the facade. The
+            // branch comes from the session, and the form type and quarter come from the fields.
+            return (new CorrectionFacade()).GetUpdatedDedsCount(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter,
+                                hdnUpdateItems.Value, hdnDelete.Value, hdnExcludedItems.Value, hdnUnlinkedDedItems.Value,
+                                Common.ConvertToInt(txtSearchDedSerialNo.Text.Trim()), txtSearchName.Text.Trim(), Convert.ToInt32(ddlSearchPAN.SelectedItem.Value), txtSection.Text.Trim(), Common.ConvertToDouble(txtSearchAmountFrom.Text.Trim()), Common.ConvertToDouble(txtSearchAmountTo.Text.Trim()),
+                                Common.ConvertToDateTime(txtSearchPaidDateFrom.Text), Common.ConvertToDateTime(txtSearchPaidDateTo.Text), Common.ConvertToDouble(txtSrchTaxDeductedFrom.Text.Trim()), Common.ConvertToDouble(txtSrchTaxDeductedTo.Text.Trim()),
+                                Common.ConvertToDateTime(txtSrchTaxDateFrom.Text), Common.ConvertToDateTime(txtSrchTaxDateTo.Text), Common.ConvertToInt(ddlSearchNonDedReason.SelectedItem.Value));
+
+        }
+
+        protected void ddlDedNonRes_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            // This relies on the dropdown's item order matching the DeducteeStatus enum values.
+            if (ddlDedNonRes.SelectedIndex == (int)DeducteeStatus.NonResident)
+            {
+                ddlDedPerEstaIndia.Enabled = true;
+            }
+            else
+            {
+                // The selection is reset to the first item before the list is disabled, so a value
+                // chosen earlier for a non-resident is not kept.
+                ddlDedPerEstaIndia.SelectedIndex = 0;
+                ddlDedPerEstaIndia.Enabled = false;
+            }
+        }
+
+
+        protected void btnOpenSearch_Click(object sender, EventArgs e)
+        {
+            editClicked = 0;
+        }
+    #endregion
+}
