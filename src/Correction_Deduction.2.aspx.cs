@@ -13,9 +13,7 @@ using Jalsano.Framework;
 using Jalsano.TDS.BusinessLayer.Facade;
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.TDS.BusinessObjects.EReturn;
-using Jalsano.TDS.DataObjects;
 
-using Jalsano.TDS.Facade;
 using ADODB;
 
 #endregion Using Directives

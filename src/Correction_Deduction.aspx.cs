@@ -11,20 +11,13 @@ using AjaxControlToolkit;
 
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.Framework;
-using Jalsano.TDS.DataObjects;
-using Jalsano.TDS.Facade;
 using Jalsano;
 using System.Web.Services;
 using System.Web.Security;
 using ADODB;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using Jalsano.TDS.DataObjects.EReturn;
 using Jalsano.TDS.BusinessObjects.EReturn;
-using Jalsano.TDS.DataObjects.ContextDB;
-using org.in2013.RequestXML._24Q;
-using org.in2013.RequestXML._26Q;
-using TDSCorrectionXML;
 using System.Security.Cryptography;
 
 

@@ -6,11 +6,9 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using Jalsano.Framework;
-using Jalsano.TDS.BusinessLayer.Exceptions;
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.TDS.BusinessLayer.Facade;
 using Jalsano.TDS.BusinessObjects.EReturn;
-using Jalsano.TDS.Web;
 using System.Collections.Generic;
 
 public partial class Correction_Deduction : BasePage

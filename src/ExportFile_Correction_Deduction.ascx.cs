@@ -10,10 +10,6 @@ using System.Web.Services;
 using AjaxControlToolkit;
 using System.Data.SqlClient;
 
-using Jalsano.TDS.DataObjects;
-using Jalsano.TDS.DataObjects.SqlClient;
-using Jalsano.TDS.Facade;
-using Jalsano.TDS.Facade.EntryPoints;
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.Framework;
 

@@ -6,14 +6,12 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
-using Jalsano.TDS.DataObjects;
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.TDS.BusinessLayer.Facade;
 
 using Jalsano.TDS.BusinessObjects.EReturn;
 
-using Jalsano.TDS.BusinessLayer.Engine;
 
 public partial class Correction_Deduction : BasePage
 {

@@ -9,7 +9,6 @@ using Jalsano.TDS.BusinessObjects.EReturn;
 using System.Collections.Generic;
 using System.Linq;
 using AjaxControlToolkit;
-using Jalsano.TDS.UIHelper;
 using System.Drawing;
 using Jalsano.WebLicense;
 using ADODB;
