@@ -1,6 +1,6 @@
 // STAND-IN for the AjaxControlToolkit extenders that the page declares (the toolkit isn't served here).
 // ModalPopupExtender shows or hides its popup panel: Show()/Hide() on the server decide how the panel renders,
-// and a click on the target control shows it in the browser, a click on the cancel control hides it.
+// and in the browser a click on the target control shows it, a click on the cancel control hides it.
 // The other extenders only hold their properties and render nothing.
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -36,24 +36,21 @@ namespace AjaxControlToolkit
         {
             base.OnPreRender(e);
             WebControl popup = NamingContainer.FindControl(PopupControlID) as WebControl;
-            if (popup != null)
-                popup.Style["display"] = Shown ? "block" : "none";
-        }
-
-        protected override void Render(HtmlTextWriter writer)
-        {
-            Control popup = NamingContainer.FindControl(PopupControlID);
             if (popup == null)
                 return;
-            string script = string.Empty;
-            Control target = string.IsNullOrEmpty(TargetControlID) ? null : NamingContainer.FindControl(TargetControlID);
-            if (target != null)
-                script += "document.getElementById('" + target.ClientID + "').onclick = function () { document.getElementById('" + popup.ClientID + "').style.display = 'block'; return false; };";
-            Control cancel = string.IsNullOrEmpty(CancelControlID) ? null : NamingContainer.FindControl(CancelControlID);
-            if (cancel != null)
-                script += "document.getElementById('" + cancel.ClientID + "').onclick = function () { document.getElementById('" + popup.ClientID + "').style.display = 'none'; return false; };";
+            popup.Style["display"] = Shown ? "block" : "none";
+            string script = ClickScript(TargetControlID, popup, "block") + ClickScript(CancelControlID, popup, "none");
             if (script.Length > 0)
-                writer.Write("<script type=\"text/javascript\">" + script + "</script>");
+                ScriptManager.RegisterStartupScript(this, typeof(ModalPopupExtender), ClientID, script, true);
+        }
+
+        /// <summary>Script that makes a click on the control show or hide the popup without a postback.</summary>
+        private string ClickScript(string controlID, Control popup, string display)
+        {
+            Control control = string.IsNullOrEmpty(controlID) ? null : NamingContainer.FindControl(controlID);
+            if (control == null)
+                return string.Empty;
+            return "document.getElementById('" + control.ClientID + "').onclick = function () { document.getElementById('" + popup.ClientID + "').style.display = '" + display + "'; return false; };";
         }
     }
 
