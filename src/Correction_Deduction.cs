@@ -341,21 +341,16 @@ public partial class Correction_Deduction : BasePage
         List<int> hdnUpdateItemsList = GetIntList(hdnUpdateItems.Value);
         List<int> hdnDeleteItemsList = GetIntList(hdnDelete.Value);
 
+        // hdnBulkDedSlNo holds the comma-separated serial numbers of every saved row.
         if (hdnisUpdate.Value == "Y")
         {
-            if (hdnUpdateItemsList.Contains(Common.ConvertToInt(hdnBulkDedSlNo.Value)))
-            {
-                hdnUpdateItemsList.Remove(Common.ConvertToInt(hdnBulkDedSlNo.Value));
-                hdnUpdateItems.Value = GetString(hdnUpdateItemsList);
-            }
+            hdnUpdateItemsList.RemoveAll(GetIntList(hdnBulkDedSlNo.Value).Contains);
+            hdnUpdateItems.Value = GetString(hdnUpdateItemsList);
         }
         if (hdnisDelete.Value == "Y")
         {
-            if (hdnDeleteItemsList.Contains(Common.ConvertToInt(hdnBulkDedSlNo.Value)))
-            {
-                hdnDeleteItemsList.Remove(Common.ConvertToInt(hdnBulkDedSlNo.Value));
-                hdnDelete.Value = GetString(hdnDeleteItemsList);
-            }
+            hdnDeleteItemsList.RemoveAll(GetIntList(hdnBulkDedSlNo.Value).Contains);
+            hdnDelete.Value = GetString(hdnDeleteItemsList);
         }
     }
 

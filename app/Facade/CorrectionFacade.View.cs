@@ -30,9 +30,24 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             throw new NotSupportedException("GetExistingDedSerNos (issue 3: View the filed deductions and mark them for correction)");
         }
 
+        /// <summary>
+        /// The serial numbers of the deductions that the correction holds, ascending. Written in issue 5 because
+        /// both bulk loaders call it; issue 3's version replaces it.
+        /// </summary>
         public List<int> GetUpdatedDeductionSlNosList(int branchId, int formType, int quarter)
         {
-            throw new NotSupportedException("GetUpdatedDeductionSlNosList (issue 3: View the filed deductions and mark them for correction)");
+            DataTable rows = Db.Query(
+                @"SELECT deduction_serial_no
+                    FROM correction_deduction
+                   WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter
+                   ORDER BY deduction_serial_no",
+                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+            var serialNos = new List<int>();
+            foreach (DataRow row in rows.Rows)
+            {
+                serialNos.Add((int)row["deduction_serial_no"]);
+            }
+            return serialNos;
         }
 
         public List<Deduction> ShowExcludedDeductionDetails(int pageIndex, int pageSize, int branchId, int formType, int quarter, int sectionId, string name)

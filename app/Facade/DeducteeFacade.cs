@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using Jalsano.TDS.BusinessObjects;
 
 namespace Jalsano.TDS.BusinessLayer.Facade
@@ -11,9 +12,30 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         {
         }
 
+        /// <summary>
+        /// One page (pageIndex from 1) of the branch's employees, by name. The page passes empty values for the
+        /// last four arguments, and nothing here reads them.
+        /// </summary>
         public List<Employee> GetEmployees(int pageIndex, int pageSize, int branchId, string arg4, string arg5, bool arg6, string arg7)
         {
-            throw new NotSupportedException("GetEmployees (issue 5: Bulk update, export and download)");
+            DataTable rows = Db.Query(
+                @"SELECT name, deductee_serial_no, pan
+                    FROM deductee
+                   WHERE branch_id = @branchId AND is_employee
+                   ORDER BY name, deductee_serial_no
+                   LIMIT @pageSize OFFSET @offset",
+                Db.Param("branchId", branchId), Db.Param("pageSize", pageSize), Db.Param("offset", (pageIndex - 1) * pageSize));
+            var employees = new List<Employee>();
+            foreach (DataRow row in rows.Rows)
+            {
+                employees.Add(new Employee
+                {
+                    DeducteeName = (string)row["name"],
+                    DEDUCTEESERIALNO = (int)row["deductee_serial_no"],
+                    PAN = (string)row["pan"]
+                });
+            }
+            return employees;
         }
     }
 }
