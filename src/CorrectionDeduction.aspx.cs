@@ -43,7 +43,7 @@ public partial class Correction_Deduction : BasePage
                                       TaxDeductedDate = ded.Field<DateTime?>("DEDUCTEDDATE").ConvertToDateTime() == Common.DefaultDate ? string.Empty : ded.Field<DateTime?>("DEDUCTEDDATE").ConvertToDateTime().ToString("dd/MM/yyyy"),
                                       ChallanNo = ded.Field<int?>("SERIALNO").ConvertToInt() > 0 ? ded.Field<int?>("SERIALNO").ToString() : string.Empty,
                                       NonDeductionReason = ded.Field<byte>("NONDEDREASON"),
-                                      NonDedReasonText = ded.Field<byte>("NONDEDREASON") > 0 ? GetNonDeductionReason(ded.Field<byte>("NONDEDREASON").ConvertToInt()) : string.Empty,
+                                      NonDedReasonText = ded.Field<byte>("NONDEDREASON") > 0 ? GetNonDeductionReason(ded.Field<byte>("NONDEDREASON")) : string.Empty,
                                       BookEntry = ded.Field<bool>("ISBOOKENTRY") ? "Yes" : "No",
                                       GrossUp = ded.Field<bool>("ISGROSSINGUP") ? "Yes" : "No"
                                   }).ToList();
