@@ -377,6 +377,7 @@ public partial class Correction_Deduction : BasePage
     private void UpdateStatus(int currentPageIndex, int totalRowCount, int pageSize)
     {
         int start, end, totalPages;
+        totalDedRowCount = totalRowCount;
 
         // Pages are 1-based. For example, with page 3, page size 10 and 25 rows, start is 21 and
         // end is limited to 25.

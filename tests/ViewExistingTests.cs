@@ -103,5 +103,72 @@ namespace Tests
                 });
             }
         }
+
+        /// <summary>The pager at the last page, a go-to page beyond the end, fewer pages by a larger page size, and 0 rows.</summary>
+        [Fact]
+        public void PagerStaysWithinTheRows()
+        {
+            using (var b = Statement())
+            {
+                Site.Open(new Opening { Branch = b.Id }, p =>
+                {
+                    p.Click("btnViewExisting_Click");
+                    p.Click("btnViewExistingLast_Click");
+                    Assert.Equal(new[] { 21, 22, 23, 24, 25 }, p.Shown());
+                    Assert.Equal("Showing 21-25 of 25 [Page 3 of 3]", p.Pager());
+                    Assert.False(p.Get<Button>("btnViewExistingLast").Enabled);
+                    Assert.True(p.Get<Button>("btnViewExistingFirst").Enabled);
+
+                    p.Get<TextBox>("txtViewExistingGoToPage").Text = "9";
+                    p.Click("txtViewExistingGoToPage_TextChanged");
+                    Assert.Equal("Showing 21-25 of 25 [Page 3 of 3]", p.Pager());
+                    Assert.Equal("3", p.Get<TextBox>("txtViewExistingGoToPage").Text);
+
+                    p.Get<DropDownList>("cmbViewExistingGoTo").SelectedValue = "20";
+                    p.Click("cmbViewExistingGoTo_SelectedIndexChanged");
+                    Assert.Equal(new[] { 21, 22, 23, 24, 25 }, p.Shown());
+                    Assert.Equal("Showing 21-25 of 25 [Page 2 of 2]", p.Pager());
+
+                    // No row matches: the pager shows none, and Last or a go-to page finds none either.
+                    p.Get<TextBox>("txtViewExisitingName").Text = "nobody";
+                    p.Click("btnViewExistingLoad_Click");
+                    Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
+                    p.Click("btnViewExistingLast_Click");
+                    Assert.Empty(p.Shown());
+                    Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
+                    p.Get<TextBox>("txtViewExistingGoToPage").Text = "2";
+                    p.Click("txtViewExistingGoToPage_TextChanged");
+                    Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
+                });
+            }
+        }
+
+        /// <summary>Next on the excluded list and on a nil return's list of all records pages that list, not the filed one.</summary>
+        [Theory]
+        [InlineData("chkShowExcludeDedDetails")]
+        [InlineData("chkShowAllRecords")]
+        public void NextPagesTheListShown(string list)
+        {
+            using (var b = new TestBranch())
+            {
+                b.AddBatchHeader(FormType.Form26, Quarter.Quarter1);
+                b.Deductee(1, "Ravi Traders");
+                for (int serial = 1; serial <= 12; serial++)
+                    b.Regular(serial, 1);
+                // The excluded list needs a filed statement (one deduction, filed from none of these); "all records" a nil return.
+                if (list == "chkShowExcludeDedDetails")
+                    b.Filed(1, 1);
+                Site.Open(new Opening { Branch = b.Id }, p =>
+                {
+                    p.Click("btnViewExisting_Click");
+                    p.Get<CheckBox>(list).Checked = true;
+                    p.Click(list + "_CheckedChanged");
+                    Assert.Equal("Showing 1-10 of 12 [Page 1 of 2]", p.Pager());
+                    p.Click("btnViewExistingNext_Click");
+                    Assert.Equal(new[] { 11, 12 }, p.Shown());
+                    Assert.Equal("Showing 11-12 of 12 [Page 2 of 2]", p.Pager());
+                });
+            }
+        }
     }
 }
