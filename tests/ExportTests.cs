@@ -100,6 +100,8 @@ namespace Tests
                         "Amount of Payment=1000", "Paid/Credited Date=15/05/2023", "Tax Rate=10.5", "Tax Deducted=105.04", "Tax Deducted Date=20/05/2023",
                         "Income Tax Rate=10", "Income Tax=100", "Surcharge Rate=1", "Surcharge=1", "Cess Rate=4", "Cess=4.04", "Challan No.=2",
                         "Remarks for Deduction=LOWER DEDUCTION/NO DEDUCTION U/S 197", "Book Entry=Yes", "197 Cert No./ 15G/15H UIN=1234AB567C" }, Row(workbook, 1));
+                    // The import reads the name back with CheckNameFormat.
+                    Assert.True((bool)new Correction_Deduction().Call("CheckNameFormat", Row(workbook, 1)[2].Substring("Name (ID)=".Length)));
                     string[] third = Row(workbook, 2);
                     Assert.Equal(new[] { "Sl. No.=3", "Name (ID)=Bala Iyer(8)", "Amount of Payment=300", "Paid/Credited Date=", "Challan No.=", "Remarks for Deduction=", "Book Entry=No" },
                         new[] { 1, 2, 5, 6, 16, 17, 18 }.Select(c => third[c]));
