@@ -1,5 +1,3 @@
-using System;
-
 namespace Jalsano.TDS.BusinessLayer.Facade
 {
     /// <summary>The deductor's records: the data audit.</summary>
@@ -9,9 +7,14 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         {
         }
 
+        /// <summary>Writes an audit row: which entity the user changed in the branch, and how.</summary>
         public void SaveDataAudit(string entityName, int userId, string entityChanges, int branchId)
         {
-            throw new NotSupportedException("SaveDataAudit (issue 4: Correct, save and remove deductions)");
+            Db.Execute(
+                @"INSERT INTO data_audit (entity_name, user_id, entity_changes, branch_id)
+                  VALUES (@entityName, @userId, @entityChanges, @branchId)",
+                Db.Param("entityName", entityName), Db.Param("userId", userId),
+                Db.Param("entityChanges", entityChanges), Db.Param("branchId", branchId));
         }
     }
 }
