@@ -282,7 +282,7 @@
                     <asp:Panel ID="pnlChallan" runat="server">
                         <div id="challanDiv" runat="server">
                             Challan serial No
-                            <asp:TextBox ID="txtChallanID" runat="server" OnTextChanged="ddlChallanID_SelectedIndexChanged" />
+                            <asp:TextBox ID="txtChallanID" runat="server" OnTextChanged="ddlChallanID_SelectedIndexChanged" onchange="el('hdnChallanSlNo').value = this.value;" />
                             <ajaxToolkit:AutoCompleteExtender ID="autoCompleteExtender1" runat="server" TargetControlID="txtChallanID" MinimumPrefixLength="1" />
                             Total amount
                             <asp:TextBox ID="txtTotalAmount" runat="server" Enabled="false" />
