@@ -94,7 +94,7 @@ namespace Tests
             }
         }
 
-        [Fact(Skip = "SaveCorrDeductionDetail, GetUpdatedDedsCount and UpdateCorrectionDetails are issue 4's: unskip once it is merged")]
+        [Fact]
         public void BulkSaveStoresTheTickedRowsAsUpdates()
         {
             using (var b = new TestBranch())
