@@ -24,13 +24,12 @@ namespace Tests
                     p.Hidden("hdnDelete", "2");
                     p.Hidden("hdnUpdateItems", "3");
                     p.Text("txtSearchName", "alpha");
-                    bool whole = p.Run("btnSearch_Click");
+                    p.Run("btnSearch_Click");
                     Assert.Equal(new[] { "1 Update", "3 Update" }, p.Listed());
                     // Queued on the page: red; saved: dark green.
                     var colours = p.Get<Repeater>("rptrUpdatedDeductions").Items.Cast<RepeaterItem>().Select(i => ((Label)i.FindControl("lblCorrType")).ForeColor);
                     Assert.Equal(new[] { Color.DarkGreen, Color.Red }, colours);
-                    if (whole)
-                        Assert.Equal("Showing 1-2 of 2 [Page 1 of 1]", p.Get<Label>("lblUpdatedDedsGridStatus").Text);
+                    Assert.Equal("Showing 1-2 of 2 [Page 1 of 1]", p.Get<Label>("lblUpdatedDedsGridStatus").Text);
 
                     p.Text("txtSearchName", "");
                     p.Text("txtSearchAmountFrom", "1000");

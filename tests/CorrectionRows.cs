@@ -79,27 +79,10 @@ namespace Tests
 
     public static class PageSteps
     {
-        /// <summary>
-        /// Calls a handler. Until GetUpdatedDeductionSlNosList (issue 3) is written, its NotSupportedException ends
-        /// the handler where it asks for it; false then.
-        /// </summary>
-        public static bool Run(this Correction_Deduction p, string handler, params object[] args)
+        /// <summary>Calls a handler as the markup wires it (sender the page, empty event arguments, unless given).</summary>
+        public static void Run(this Correction_Deduction p, string handler, params object[] args)
         {
-            try
-            {
-                p.Call(handler, args.Length == 0 ? new object[] { p, EventArgs.Empty } : args);
-                return true;
-            }
-            catch (NotSupportedException ex) when (ex.Message.StartsWith("GetUpdatedDeductionSlNosList", StringComparison.Ordinal))
-            {
-                return false;
-            }
-        }
-
-        /// <summary>Whether BasePage.ShowAlertMessage showed the message on the page.</summary>
-        public static bool Alerted(this Page p, string message)
-        {
-            return p.ClientScript.IsStartupScriptRegistered(typeof(BasePage), message);
+            p.Call(handler, args.Length == 0 ? new object[] { p, EventArgs.Empty } : args);
         }
 
         public static void Text(this Correction_Deduction p, string id, string text)

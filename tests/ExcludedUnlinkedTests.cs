@@ -24,17 +24,17 @@ namespace Tests
                 b.Filed(2, 2, challan: 1, regular: third);
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     p.Get<CheckBox>("chkShowExcludeDedDetails").Checked = true;
-                    p.Click("chkShowExcludeDedDetails_CheckedChanged");
+                    p.Run("chkShowExcludeDedDetails_CheckedChanged");
                     Assert.Equal(new[] { 2, 4 }, p.Shown());
                     Assert.Equal("Showing 1-2 of 2 [Page 1 of 1]", p.Pager());
                     Assert.Contains("194J", p.RowText(0));
 
                     p.Tick(4);
-                    p.Click("btnViewExistingAdd_Click");
+                    p.Run("btnViewExistingAdd_Click");
                     Assert.Equal("4", p.Get<HiddenField>("hdnExcludedItems").Value);
-                    p.Click("btnViewExistingClose_Click");
+                    p.Run("btnViewExistingClose_Click");
                     Assert.Equal(0, p.Get<MultiView>("mvDeduction").ActiveViewIndex);
                     Assert.Equal("", p.Get<HiddenField>("hdnExcludedItems").Value);
 
@@ -45,7 +45,7 @@ namespace Tests
 
                     p.Get<MultiView>("mvDeduction").ActiveViewIndex = 1;
                     p.Hidden("hdnExcludedItems", "2,4");
-                    p.Click("btnViewExistingClose_Click");
+                    p.Run("btnViewExistingClose_Click");
                     Assert.True(p.Alerted("Creation failed"));
                     Assert.Equal(1, p.Get<MultiView>("mvDeduction").ActiveViewIndex);
                     Assert.Equal(1L, Db.Scalar("SELECT count(*) FROM correction_deduction WHERE branch_id = @p0", b.Id));
@@ -66,12 +66,12 @@ namespace Tests
                 b.Filed(3, 1);
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     p.Get<CheckBox>("chkShowUnlinkDedDetails").Checked = true;
-                    p.Click("chkShowUnlinkDedDetails_CheckedChanged");
+                    p.Run("chkShowUnlinkDedDetails_CheckedChanged");
                     Assert.Equal(new[] { 1, 3 }, p.Shown());
                     p.Tick(3);
-                    p.Click("btnViewExistingAdd_Click");
+                    p.Run("btnViewExistingAdd_Click");
                     Assert.Equal("3", p.Get<HiddenField>("hdnUnlinkedDedItems").Value);
                     Assert.Equal("", p.Get<HiddenField>("hdnUpdateItems").Value);
                 });

@@ -20,19 +20,19 @@ namespace Tests
                 b.Regular(3, 1, reason: 2);
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     Assert.True(p.Get<CheckBox>("chkShowAllRecords").Visible);
                     Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
 
                     p.Get<CheckBox>("chkShowAllRecords").Checked = true;
-                    p.Click("chkShowAllRecords_CheckedChanged");
+                    p.Run("chkShowAllRecords_CheckedChanged");
                     Assert.Equal(new[] { 1, 2, 3 }, p.Shown());
                     Assert.Equal("Showing 1-3 of 3 [Page 1 of 1]", p.Pager());
                     Assert.DoesNotContain("DEDUCTION", p.RowText(0));
                     Assert.Contains("LOWER DEDUCTION/NO DEDUCTION U/S 197", p.RowText(1));
                     Assert.Contains("NO DEDUCTION U/S 197A", p.RowText(2));
 
-                    p.Click("btnCreateAll_Click");
+                    p.Run("btnCreateAll_Click");
                     Assert.Equal(0, p.Get<MultiView>("mvDeduction").ActiveViewIndex);
                     var created = Db.Query("SELECT deduction_serial_no, correction_status, non_ded_reason, financial_year FROM correction_deduction WHERE branch_id = @p0 ORDER BY 1", b.Id);
                     Assert.Equal(3, created.Rows.Count);

@@ -30,7 +30,7 @@ namespace Tests
             {
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     Assert.Equal(Enumerable.Range(1, 10), p.Shown());
                     Assert.Equal("Showing 1-10 of 25 [Page 1 of 3]", p.Pager());
 
@@ -38,21 +38,21 @@ namespace Tests
                     p.Get<DropDownList>("ddlViewExistingSection").SelectedValue = "9";
                     p.Get<TextBox>("txtViewExisitingName").Text = " trad ";
                     p.Get<DropDownList>("ddlChaSlNo").SelectedValue = "1";
-                    p.Click("btnViewExistingLoad_Click");
+                    p.Run("btnViewExistingLoad_Click");
                     Assert.Equal(new[] { 1, 5, 7, 11, 13, 17, 19 }, p.Shown());
                     Assert.Equal("Showing 1-7 of 7 [Page 1 of 1]", p.Pager());
 
                     p.Get<DropDownList>("ddlChaSlNo").SelectedValue = "-1";
                     p.Get<TextBox>("txtViewExisitingName").Text = "";
-                    p.Click("btnViewExistingLoad_Click");
+                    p.Run("btnViewExistingLoad_Click");
                     Assert.Equal("Showing 1-10 of 13 [Page 1 of 2]", p.Pager());
                     p.Tick(3);
-                    p.Click("btnViewExistingNext_Click");
+                    p.Run("btnViewExistingNext_Click");
                     Assert.Equal(new[] { 21, 23, 25 }, p.Shown());
                     Assert.Equal("Showing 11-13 of 13 [Page 2 of 2]", p.Pager());
                     Assert.False(p.Get<Button>("btnViewExistingNext").Enabled);
                     p.Tick(23);
-                    p.Click("btnViewExistingPrevious_Click");
+                    p.Run("btnViewExistingPrevious_Click");
                     Assert.Equal("3,23", p.Get<HiddenField>("hdnSelectedItems").Value);
                     Assert.True(((CheckBox)p.Get<Repeater>("rptrExistingDeductions").Items[1].FindControl("chkExistingDedsSelect")).Checked);
                 });
@@ -67,15 +67,15 @@ namespace Tests
                 b.Corrected(4);
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     p.Get<DropDownList>("ddlCorrectionType").SelectedValue = "2";
                     p.Tick(1, 2);
-                    p.Click("btnViewExistingAdd_Click");
+                    p.Run("btnViewExistingAdd_Click");
                     Assert.Equal("1,2", p.Get<HiddenField>("hdnUpdateItems").Value);
 
                     // 1 and 2 (still ticked) are pending, 4 holds a saved correction: nothing of the selection is added.
                     p.Tick(4, 5);
-                    p.Click("btnViewExistingAdd_Click");
+                    p.Run("btnViewExistingAdd_Click");
                     Assert.True(p.Alerted("Deduction(s) having Serial No(s)4,1,2 have been already added."));
                     Assert.Equal("1,2", p.Get<HiddenField>("hdnUpdateItems").Value);
                     Assert.Equal("", p.Get<HiddenField>("hdnDelete").Value);
@@ -90,13 +90,13 @@ namespace Tests
             {
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     p.Get<DropDownList>("ddlViewExistingSection").SelectedValue = "16";
                     p.Get<TextBox>("txtViewExisitingName").Text = "KUMAR";
                     p.Get<TextBox>("txtSerialNo_From").Text = "7";
                     p.Get<DropDownList>("ddlCorrectionType").SelectedValue = "2";
                     p.Hidden("hdnUpdateItems", "18,1");
-                    p.Click("btnViewExistingAddAll_Click");
+                    p.Run("btnViewExistingAddAll_Click");
                     // 194J and Kumar from 7 on: 12, 18, 24; with the pending 1 and 18.
                     Assert.Equal("1,12,18,24", p.Get<HiddenField>("hdnUpdateItems").Value);
                     Assert.True(p.Alerted("4 records added successfully.\\nClick Close and proceed with correction."));
@@ -112,32 +112,32 @@ namespace Tests
             {
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
-                    p.Click("btnViewExistingLast_Click");
+                    p.Run("btnViewExisting_Click");
+                    p.Run("btnViewExistingLast_Click");
                     Assert.Equal(new[] { 21, 22, 23, 24, 25 }, p.Shown());
                     Assert.Equal("Showing 21-25 of 25 [Page 3 of 3]", p.Pager());
                     Assert.False(p.Get<Button>("btnViewExistingLast").Enabled);
                     Assert.True(p.Get<Button>("btnViewExistingFirst").Enabled);
 
                     p.Get<TextBox>("txtViewExistingGoToPage").Text = "9";
-                    p.Click("txtViewExistingGoToPage_TextChanged");
+                    p.Run("txtViewExistingGoToPage_TextChanged");
                     Assert.Equal("Showing 21-25 of 25 [Page 3 of 3]", p.Pager());
                     Assert.Equal("3", p.Get<TextBox>("txtViewExistingGoToPage").Text);
 
                     p.Get<DropDownList>("cmbViewExistingGoTo").SelectedValue = "20";
-                    p.Click("cmbViewExistingGoTo_SelectedIndexChanged");
+                    p.Run("cmbViewExistingGoTo_SelectedIndexChanged");
                     Assert.Equal(new[] { 21, 22, 23, 24, 25 }, p.Shown());
                     Assert.Equal("Showing 21-25 of 25 [Page 2 of 2]", p.Pager());
 
                     // No row matches: the pager shows none, and Last or a go-to page finds none either.
                     p.Get<TextBox>("txtViewExisitingName").Text = "nobody";
-                    p.Click("btnViewExistingLoad_Click");
+                    p.Run("btnViewExistingLoad_Click");
                     Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
-                    p.Click("btnViewExistingLast_Click");
+                    p.Run("btnViewExistingLast_Click");
                     Assert.Empty(p.Shown());
                     Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
                     p.Get<TextBox>("txtViewExistingGoToPage").Text = "2";
-                    p.Click("txtViewExistingGoToPage_TextChanged");
+                    p.Run("txtViewExistingGoToPage_TextChanged");
                     Assert.Equal("Showing 0-0 of 0 [Page 0 of 0]", p.Pager());
                 });
             }
@@ -160,11 +160,11 @@ namespace Tests
                     b.Filed(1, 1);
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
-                    p.Click("btnViewExisting_Click");
+                    p.Run("btnViewExisting_Click");
                     p.Get<CheckBox>(list).Checked = true;
-                    p.Click(list + "_CheckedChanged");
+                    p.Run(list + "_CheckedChanged");
                     Assert.Equal("Showing 1-10 of 12 [Page 1 of 2]", p.Pager());
-                    p.Click("btnViewExistingNext_Click");
+                    p.Run("btnViewExistingNext_Click");
                     Assert.Equal(new[] { 11, 12 }, p.Shown());
                     Assert.Equal("Showing 11-12 of 12 [Page 2 of 2]", p.Pager());
                 });

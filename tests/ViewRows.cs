@@ -76,11 +76,6 @@ namespace Tests
             return p.ClientScript.IsStartupScriptRegistered(typeof(BasePage), message);
         }
 
-        public static void Click(this Correction_Deduction p, string handler)
-        {
-            p.Call(handler, p, System.EventArgs.Empty);
-        }
-
         private static void Collect(Control c, List<string> texts)
         {
             var text = c as ITextControl;
