@@ -347,6 +347,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// </summary>
         public int SaveCorrDeductionDetail(eReturnDeductee deduction)
         {
+            // A bulk update (BulkUpdateIncomeTax .. BulkUpdateTaxDeducted) is stored as an update of the deduction.
             int branchId = deduction.BranchId, formType = (int)deduction.FormType, quarter = (int)deduction.Quarter;
             int serial = deduction.DeductionSerialNo;
             if (serial <= 0)
@@ -379,7 +380,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 { "remarks1", deduction.Remarks1 ?? string.Empty }, { "remarks3", deduction.Remarks3 ?? string.Empty }
             };
             var parameters = Statement(branchId, formType, quarter,
-                Db.Param("serial", serial), Db.Param("status", (int)deduction.CorrectionStatus),
+                Db.Param("serial", serial), Db.Param("status", (int)(deduction.CorrectionStatus >= CorrectionStatus.BulkUpdateIncomeTax ? CorrectionStatus.Update : deduction.CorrectionStatus)),
                 Db.Param("deducteeSerialNo", Math.Max(deduction.DeducteeSerialNo, 0)), Db.Param("name", deduction.DeducteeName ?? string.Empty),
                 Db.Param("pan", deduction.DeducteePAN ?? string.Empty), Db.Param("sectionId", deduction.SectionID),
                 Db.Param("challan", deduction.ChallanSerialNo > 0 ? (object)deduction.ChallanSerialNo : null),
