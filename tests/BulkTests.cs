@@ -34,7 +34,7 @@ namespace Tests
         private static void Ok(Correction_Deduction p, string type)
         {
             p.Hidden("hdnBulkUpdateType", type);
-            p.Call("btnOk_Click", p, EventArgs.Empty);
+            p.Run("btnOk_Click");
             Assert.Equal(2, p.Get<MultiView>("mvDeduction").ActiveViewIndex);
         }
 
@@ -64,7 +64,7 @@ namespace Tests
                     Assert.Equal("Y", p.Get<HiddenField>("hdnisUpdate").Value);
 
                     // Page 2 holds the 11th update and the delete, which this view leaves out.
-                    p.Call("btnBulkUpdateNext_Click", p, EventArgs.Empty);
+                    p.Run("btnBulkUpdateNext_Click");
                     Assert.Equal(new[] { "11" }, p.Get<Repeater>("rptrUpdatedBulkDeductions").Items.Cast<RepeaterItem>().Select(i => Text(i, "lblDedSlNo")));
                     Assert.Equal("Showing 11-12 of 12 [Page 2 of 2]", p.Get<Label>("lblBulkUpdateRecordStatus").Text);
                 });
@@ -108,8 +108,9 @@ namespace Tests
                     ((CheckBox)items[0].FindControl("chkDedsSelect")).Checked = true;
                     ((CheckBox)items[2].FindControl("chkDedsSelect")).Checked = true;
                     p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = "1";
-                    p.Call("btnBulkUpdate_Click", p, EventArgs.Empty);
+                    p.Run("btnBulkUpdate_Click");
 
+                    Assert.True(p.Alerted("Record saved successfully."));
                     Assert.Equal("3", p.Get<HiddenField>("hdnDelete").Value);
                     Assert.Equal(0, p.Get<MultiView>("mvDeduction").ActiveViewIndex);
                 });
@@ -148,7 +149,7 @@ namespace Tests
                 {
                     try
                     {
-                        p.Call("btnBulkClose_Click", p, EventArgs.Empty);
+                        p.Run("btnBulkClose_Click");
                     }
                     catch (ThreadAbortException)
                     {

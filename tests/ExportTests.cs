@@ -58,7 +58,7 @@ namespace Tests
                 p.Get<MultiView>("mvDeduction").ActiveViewIndex = 2;
                 p.Hidden("hdnUpdateItems", "3,1");
                 p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = p.Get<DropDownList>("ddlBlkUpdateType").Items.FindByText(type).Value;
-                p.Call("btnExport_Click", p, EventArgs.Empty);
+                p.Run("btnExport_Click");
                 Assert.Equal(new[] { "True|Save Exported File", "True|Save Masters List File" },
                     new[] { "hlnkOpenErrors", "hlnkMastersList" }.Select(id => p.Get<HyperLink>(id).Visible + "|" + p.Get<HyperLink>(id).Text));
                 Assert.Equal(0, p.Get<DropDownList>("ddlBlkUpdateType").SelectedIndex);
@@ -180,8 +180,8 @@ namespace Tests
                 Site.Open(new Opening { Branch = b.Id }, p =>
                 {
                     p.Get<MultiView>("mvDeduction").ActiveViewIndex = 2;
-                    p.Call("btnExport_Click", p, EventArgs.Empty);
-                    Assert.True(p.ClientScript.IsStartupScriptRegistered(typeof(BasePage), "Please select Correction Type"));
+                    p.Run("btnExport_Click");
+                    Assert.True(p.Alerted("Please select Correction Type"));
                     Assert.True(p.Get<ModalPopupExtender>("popUpBlkUpdate").Get<bool>("Shown"));
                     Assert.False(p.Get<HyperLink>("hlnkOpenErrors").Visible);
                     Assert.False(Directory.Exists(Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString())));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
@@ -12,77 +13,37 @@ namespace Jalsano.TDS.BusinessLayer.Facade
     // bulk update, export and download (issue 5)
     public partial class CorrectionFacade
     {
-        /// <summary>The filed deductions of the statement whose serial numbers are in @updateItems or @deleteItems.</summary>
-        private const string BulkDeductions =
-            @" FROM filed_deduction f
-               JOIN deductee d ON d.branch_id = f.branch_id AND d.deductee_serial_no = f.deductee_serial_no
-               JOIN tax_section s ON s.form_id = f.form_id AND s.section_id = f.section_id
-              WHERE f.branch_id = @branchId AND f.form_id = @formId AND f.quarter = @quarter
-                AND (f.deduction_serial_no = ANY (@updateItems) OR f.deduction_serial_no = ANY (@deleteItems))";
+        /// <summary>
+        /// The filed deductions of the statement whose serial numbers are in @updateItems (status Update) or
+        /// @deleteItems (status Delete).
+        /// </summary>
+        private static string BulkRows
+        {
+            get
+            {
+                return FiledRows("CASE WHEN fd.deduction_serial_no = ANY (@updateItems) THEN 2 ELSE 4 END")
+                    + " AND (fd.deduction_serial_no = ANY (@updateItems) OR fd.deduction_serial_no = ANY (@deleteItems))";
+            }
+        }
 
         /// <summary>
         /// One page (pageIndex from 1) of the deductions of the pending update and delete lists (serial numbers
-        /// "3,7,12"), by serial number: status Update for those of the update list, Delete for the others.
+        /// "3,7,12"), by serial number.
         /// </summary>
         public List<eReturnDeductee> GetUpdatedDeductionDetailsBulkUpdate(int pageIndex, int pageSize, int branchId, int formType, int quarter, string updateItems, string deleteItems)
         {
-            DataTable rows = Db.Query(
-                @"SELECT f.deduction_serial_no, f.deductee_serial_no, d.name, d.pan, f.section_id, s.section_name,
-                         f.payment_made, f.payment_date, f.income_tax_rate, f.income_tax, f.surcharge_rate, f.surcharge,
-                         f.education_cess_rate, f.education_cess, f.tax_rate, f.total_deducted, f.deducted_date,
-                         f.challan_serial_no, f.non_ded_reason, f.is_book_entry, f.is_grossing_up,
-                         f.deduction_serial_no = ANY (@updateItems) AS is_update"
-                + BulkDeductions +
-                @" ORDER BY f.deduction_serial_no
-                   LIMIT @pageSize OFFSET @offset",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("updateItems", SerialNos(updateItems)), Db.Param("deleteItems", SerialNos(deleteItems)),
-                // The pagers ask for page 0 when there is no row.
-                Db.Param("pageSize", pageSize), Db.Param("offset", Math.Max(0, (pageIndex - 1) * pageSize)));
-            var deductions = new List<eReturnDeductee>();
-            foreach (DataRow row in rows.Rows)
-            {
-                DateTime deductedDate = Common.ConvertToDateTime(row["deducted_date"] as DateTime?);
-                deductions.Add(new eReturnDeductee
-                {
-                    BranchId = branchId,
-                    FormType = (FormType)formType,
-                    Quarter = (Quarter)quarter,
-                    CorrectionStatus = (bool)row["is_update"] ? CorrectionStatus.Update : CorrectionStatus.Delete,
-                    DeductionSerialNo = (int)row["deduction_serial_no"],
-                    DeducteeSerialNo = (int)row["deductee_serial_no"],
-                    DeducteeName = (string)row["name"],
-                    DeducteePAN = (string)row["pan"],
-                    SectionID = (int)row["section_id"],
-                    SectionName = (string)row["section_name"],
-                    PaymentMade = Convert.ToDouble(row["payment_made"]),
-                    PaymentDate = Common.ConvertToDateTime(row["payment_date"] as DateTime?),
-                    IncomeTaxRate = Convert.ToDouble(row["income_tax_rate"]),
-                    IncomeTax = Convert.ToDouble(row["income_tax"]),
-                    SurchargeRate = Convert.ToDouble(row["surcharge_rate"]),
-                    Surcharge = Convert.ToDouble(row["surcharge"]),
-                    EducationCessRate = Convert.ToDouble(row["education_cess_rate"]),
-                    EducationCess = Convert.ToDouble(row["education_cess"]),
-                    TaxDeductedRate = Convert.ToDouble(row["tax_rate"]),
-                    TaxDeducted = Convert.ToDouble(row["total_deducted"]),
-                    DeductedDate = deductedDate,
-                    TaxDeductedDate = deductedDate,
-                    ChallanSerialNo = row["challan_serial_no"] as int? ?? 0,
-                    NonDeductionReason = Convert.ToInt32(row["non_ded_reason"]),
-                    BookEntry = (bool)row["is_book_entry"],
-                    GrossingUp = (bool)row["is_grossing_up"],
-                    GrossingUpIndicator = Convert.ToString(row["is_grossing_up"])
-                });
-            }
-            return deductions;
+            DataTable rows = Db.Query(Detailed(BulkRows) + " ORDER BY r.deduction_serial_no LIMIT @pageSize OFFSET @offset",
+                Statement(branchId, formType, quarter, Db.Param("updateItems", Serials(updateItems)), Db.Param("deleteItems", Serials(deleteItems)),
+                    // The pagers ask for page 0 when there is no row.
+                    Db.Param("pageSize", pageSize), Db.Param("offset", Math.Max(0, (pageIndex - 1) * pageSize))));
+            return rows.Rows.Cast<DataRow>().Select(row => ToDeductee(row, branchId, formType, quarter)).ToList();
         }
 
         /// <summary>How many deductions GetUpdatedDeductionDetailsBulkUpdate pages through.</summary>
         public int GetUpdatedDeductionDetailsBulkUpdateCount(int branchId, int formType, int quarter, string updateItems, string deleteItems)
         {
-            return Convert.ToInt32(Db.Scalar("SELECT count(*)" + BulkDeductions,
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("updateItems", SerialNos(updateItems)), Db.Param("deleteItems", SerialNos(deleteItems))));
+            return Convert.ToInt32(Db.Scalar("SELECT count(*) FROM (" + BulkRows + ") r",
+                Statement(branchId, formType, quarter, Db.Param("updateItems", Serials(updateItems)), Db.Param("deleteItems", Serials(deleteItems)))));
         }
 
         /// <summary>
@@ -104,8 +65,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                                         AND c.deductee_serial_no = d.deductee_serial_no))
                    ORDER BY d.name, d.deductee_serial_no
                    LIMIT @count",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("prefix", prefix ?? string.Empty), Db.Param("count", count));
+                Statement(branchId, formType, quarter, Db.Param("prefix", prefix ?? string.Empty), Db.Param("count", count)));
         }
 
         public ImportExportForm24 ExportForm24_Correction(int branchId, int formType, int quarter, string deductionSerialNos, int status)
@@ -159,9 +119,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                    WHERE f.branch_id = @branchId AND f.form_id = @formId AND f.quarter = @quarter
                      AND f.deduction_serial_no = ANY (@serialNos)
                    ORDER BY f.deduction_serial_no",
-                Db.Param("correctionType", ((CorrectionStatus)status).ToString()),
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("serialNos", SerialNos(deductionSerialNos)));
+                Statement(branchId, formType, quarter,
+                    Db.Param("correctionType", ((CorrectionStatus)status).ToString()), Db.Param("serialNos", Serials(deductionSerialNos))));
 
             // The remarks as the Remarks_For_Deduction sheet lists them; 24Q names the column differently.
             Type reasons = formType == (int)FormType.Form24 ? typeof(NonDeductionReasonForForm24)
@@ -194,17 +153,6 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 rows.Add(item);
             }
             return rows;
-        }
-
-        /// <summary>The serial numbers of a list such as "3,7,12" (the page's pending lists).</summary>
-        private static int[] SerialNos(string items)
-        {
-            var serialNos = new List<int>();
-            foreach (string item in (items ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                serialNos.Add(Common.ConvertToInt(item.Trim()));
-            }
-            return serialNos.ToArray();
         }
     }
 }
