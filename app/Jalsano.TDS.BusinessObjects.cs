@@ -31,6 +31,9 @@ namespace Jalsano.TDS.BusinessObjects
         public bool HasCriticalError { get; set; }
         public string ColName { get; set; }
         public int ColumnID { get; set; }
+        // GenerateErrorFile removes these two columns from the error table (with ColumnID).
+        public int ID_PK { get; set; }
+        public int ErrorID { get; set; }
     }
 
     /// <summary>Rows of ShowExcludedDeductionDetails / ShowUnlinkedDeductionDetails.</summary>
@@ -80,23 +83,65 @@ namespace Jalsano.TDS.BusinessObjects
         public int RoundOff { get; set; }
     }
 
-    /// <summary>Row type used by ValidateDuplicateRecords(List&lt;DeductionForm24&gt;).</summary>
-    public class DeductionForm24
+    /// <summary>
+    /// A row of the Details sheet of an imported correction workbook: RowNo the sheet's row number, the other
+    /// properties under the names and types that CorrectionRecordBuilder.BuildDeductionRecord reads from the row's
+    /// DataRow (ToDataTable makes one column a property), whatever the form. The workbook has no MATCHEDID: it stays null.
+    /// </summary>
+    public class DeductionImportRow
     {
         public int RowNo { get; set; }
-        public string EmployeeName { get; set; }
         public string PAN { get; set; }
+        public int DeductionSerialNo { get; set; }
+        public int DeducteeSerialNo { get; set; }
+        public int SectionId { get; set; }
+        public int? ChallanSerialNo { get; set; }
+        public double PaymentMade { get; set; }
+        public DateTime? PaymentDate { get; set; }
+        public double IncomeTaxRate { get; set; }
+        public double IncomeTax { get; set; }
+        public double SurchargeRate { get; set; }
+        public double Surcharge { get; set; }
+        public double EducationCessRate { get; set; }
+        public double EducationCess { get; set; }
+        public double TaxDeductedRate { get; set; }
+        public double TaxDeducted { get; set; }
+        public DateTime? DeductedDate { get; set; }
+        public bool BOOKENTRY { get; set; }
+        public int NonDeductionReason { get; set; }
+        public bool GROSSINGUP { get; set; }
+        public int? MATCHEDID { get; set; }
+        public string PrintCertNo { get; set; } = string.Empty;
+        public char TDSRATEASPER { get; set; } = ' ';
+        public string ACKNO { get; set; } = string.Empty;
+        public int? REMITTANCEID { get; set; }
+        public int? COUNTRYID { get; set; }
+        public string EMAILDED { get; set; } = string.Empty;
+        public string CONTACTNODED { get; set; } = string.Empty;
+        public string ADDRESSDED { get; set; } = string.Empty;
+        public string IDENTNUMDED { get; set; } = string.Empty;
+    }
+
+    /// <summary>An imported 24Q row; also the row type of ValidateDuplicateRecords(List&lt;DeductionForm24&gt;).</summary>
+    public class DeductionForm24 : DeductionImportRow
+    {
+        public string EmployeeName { get; set; }
         public int EmployeeSerialNO { get; set; }
     }
 
-    /// <summary>Row type used by ValidateDuplicateRecords(List&lt;DeductionForm26&gt;).</summary>
-    public class DeductionForm26
+    /// <summary>An imported 26Q row; also the row type of ValidateDuplicateRecords(List&lt;DeductionForm26&gt;).</summary>
+    public class DeductionForm26 : DeductionImportRow
     {
-        public int RowNo { get; set; }
         public string DeducteeName { get; set; }
-        public string PAN { get; set; }
-        public int DeducteeSerialNo { get; set; }
         public string TransporterString { get; set; }
+    }
+
+    /// <summary>
+    /// An imported 27Q row: a 26Q row (its deductees are checked alike) whose sheet also has the 27Q columns (rate as
+    /// per, 15CA acknowledgement, remittance, country, grossing up, the deductee's contact), read only for this form.
+    /// </summary>
+    public class DeductionForm27 : DeductionForm26
+    {
     }
 
     public class ImportExportForm24

@@ -851,9 +851,8 @@ public partial class Correction_Deduction : BasePage
         {
             hlnkOpenErrors.Visible = true;
             hlnkOpenErrors.Text = "View Error(s)";
-            // The link is built from year and branch only, without the Correction/form/quarter
-            // part of the import path.
-            hlnkOpenErrors.NavigateUrl = "~\\UserFiles\\" + finYear + @"\" + selectedBranchId + "\\ExcelImport\\ErrorList.html";
+            // The link follows the import path: year, branch, Correction, form and quarter.
+            hlnkOpenErrors.NavigateUrl = "~\\UserFiles\\" + finYear + @"\" + selectedBranchId + "\\Correction\\" + _formType + "\\Q" + (int)_quarter + "\\ExcelImport\\ErrorList.html";
         }
         else
         {

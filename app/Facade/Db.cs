@@ -11,7 +11,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
     /// </summary>
     internal static class Db
     {
-        private static string ConnectionString
+        internal static string ConnectionString
         {
             get { return ConfigurationManager.ConnectionStrings["TDS"].ConnectionString; }
         }
