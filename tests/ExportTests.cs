@@ -22,7 +22,7 @@ namespace Tests
         /// Quarter1 of the form: deductees 7 and 8 (employees for 24Q) and 9 (in no deduction), challan 2,
         /// filed deduction 1 of deductee 7 with every value, 2 and 3 of deductee 8 with few.
         /// </summary>
-        private static void Statement(TestBranch b, FormType form, int section)
+        internal static void Statement(TestBranch b, FormType form, int section)
         {
             b.AddBatchHeader(form, Quarter.Quarter1);
             Filed.Deductee(b, 7, "Asha Rao", "ABCPR1234K", form == FormType.Form24);
@@ -51,7 +51,7 @@ namespace Tests
         }
 
         /// <summary>Exports the pending updates "3,1" with the type; gives the workbook and the masters list.</summary>
-        private static HSSFWorkbook Export(TestBranch b, FormType form, string type, out string masters)
+        internal static HSSFWorkbook Export(TestBranch b, FormType form, string type, out string masters)
         {
             Site.Open(new Opening { Branch = b.Id, Form = form }, p =>
             {
@@ -78,7 +78,7 @@ namespace Tests
             return Enumerable.Range(0, details.GetRow(0).LastCellNum).Select(c => Cell(details.GetRow(0), c) + "=" + Cell(details.GetRow(row), c)).ToArray();
         }
 
-        private static void Cleanup(TestBranch b)
+        internal static void Cleanup(TestBranch b)
         {
             string year = Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString());
             if (Directory.Exists(year))
