@@ -105,9 +105,9 @@ public class BasePage : Page
     /// <summary>
     /// Writes the rows of the DataSet's tables into the existing .xls workbook at filePath, on sheet sheetNumber
     /// (from 1). The init string holds one "name,row,column;" entry per table, in table order: the table's first
-    /// row goes to that row (from 1) and column (from 0). With includeColumnNames the column names are written
-    /// on the row above; with protectSheet the sheet is protected with sheetPassword; a cellStyle given is set
-    /// on every written cell.
+    /// row goes to that row and column, both 0-based indexes ("name,2,0;" starts on the sheet's third row). With
+    /// includeColumnNames the column names are written on the row above; with protectSheet the sheet is protected
+    /// with sheetPassword; a cellStyle given is set on every written cell.
     /// </summary>
     public void WriteExcel(DataSet data, string filePath, string initString, bool includeColumnNames, string sheetPassword, bool protectSheet, int sheetNumber, object cellStyle)
     {
@@ -121,7 +121,7 @@ public class BasePage : Page
         for (int tableIndex = 0; tableIndex < entries.Length && tableIndex < data.Tables.Count; tableIndex++)
         {
             string[] place = entries[tableIndex].Split(',');
-            int firstRow = Convert.ToInt32(place[1]) - 1, firstColumn = Convert.ToInt32(place[2]);
+            int firstRow = Convert.ToInt32(place[1]), firstColumn = Convert.ToInt32(place[2]);
             DataTable table = data.Tables[tableIndex];
             if (includeColumnNames)
             {

@@ -122,15 +122,15 @@ public partial class Correction_Deduction : BasePage
     }
 
     /// <summary>
-    /// Reads the rows of the Details sheet below its headers (blank rows skipped) and checks each cell whose column
-    /// the sheet has; a failed check adds an error and leaves the value unset. setName stores the name of the
-    /// "Name (ID)" column, whose bracketed number is the deductee's serial number.
+    /// Reads the rows of the Details sheet below its headers (row index 1, under the title; blank rows skipped) and
+    /// checks each cell whose column the sheet has; a failed check adds an error and leaves the value unset. setName
+    /// stores the name of the "Name (ID)" column, whose bracketed number is the deductee's serial number.
     /// </summary>
     private List<T> ReadImportRows<T>(ISheet details, List<TaxSections> sections, List<ErrorList> errors, out Dictionary<string, int> columns, Action<T, string> setName)
         where T : DeductionImportRow, new()
     {
         Dictionary<string, int> headers = new Dictionary<string, int>();
-        foreach (ICell cell in details.GetRow(0).Cells)
+        foreach (ICell cell in details.GetRow(1).Cells)
         {
             headers[ImportCellText(cell)] = cell.ColumnIndex;
         }
@@ -141,14 +141,14 @@ public partial class Correction_Deduction : BasePage
         DataTable countries = _formType == FormType.Form27 ? new DeductionFacade().GetCountries() : null;
 
         List<T> rows = new List<T>();
-        for (int rowIndex = 1; rowIndex <= details.LastRowNum; rowIndex++)
+        for (int rowIndex = 2; rowIndex <= details.LastRowNum; rowIndex++)
         {
             IRow sheetRow = details.GetRow(rowIndex);
             if (sheetRow == null || sheetRow.Cells.All(cell => ImportCellText(cell).Length == 0))
             {
                 continue;
             }
-            T row = new T { RowNo = rowIndex + 1 };
+            T row = new T { RowNo = rowIndex - 2 };
             rows.Add(row);
             // The text of a column of this row, or null when the sheet has no such column.
             Func<string, string> text = column => headers.ContainsKey(column) ? ImportCellText(sheetRow.GetCell(headers[column])) : null;

@@ -71,11 +71,11 @@ namespace Tests
                 return new HSSFWorkbook(file);
         }
 
-        /// <summary>The cells of a Details row as "header=value", by column.</summary>
+        /// <summary>The cells of a Details row (by row index) as "header=value" (headers on row index 1), by column.</summary>
         private static string[] Row(HSSFWorkbook workbook, int row)
         {
             ISheet details = workbook.GetSheet("Details");
-            return Enumerable.Range(0, details.GetRow(0).LastCellNum).Select(c => Cell(details.GetRow(0), c) + "=" + Cell(details.GetRow(row), c)).ToArray();
+            return Enumerable.Range(0, details.GetRow(1).LastCellNum).Select(c => Cell(details.GetRow(1), c) + "=" + Cell(details.GetRow(row), c)).ToArray();
         }
 
         internal static void Cleanup(TestBranch b)
@@ -99,13 +99,14 @@ namespace Tests
                     Assert.Equal(new[] { "Correction Type=Add", "Sl. No.=1", "Name (ID)=Asha Rao(7)", "PAN=ABCPR1234K", "Section=194C(94C)",
                         "Amount of Payment=1000", "Paid/Credited Date=15/05/2023", "Tax Rate=10.5", "Tax Deducted=105.04", "Tax Deducted Date=20/05/2023",
                         "Income Tax Rate=10", "Income Tax=100", "Surcharge Rate=1", "Surcharge=1", "Cess Rate=4", "Cess=4.04", "Challan No.=2",
-                        "Remarks for Deduction=LOWER DEDUCTION/NO DEDUCTION U/S 197", "Book Entry=Yes", "197 Cert No./ 15G/15H UIN=1234AB567C" }, Row(workbook, 1));
+                        "Remarks for Deduction=LOWER DEDUCTION/NO DEDUCTION U/S 197", "Book Entry=Yes", "197 Cert No./ 15G/15H UIN=1234AB567C" }, Row(workbook, 2));
+                    Assert.Equal("Deduction correction - Form 26Q - IncomeTax", Cell(workbook.GetSheet("Details").GetRow(0), 0));
                     // The import reads the name back with CheckNameFormat.
-                    Assert.True((bool)new Correction_Deduction().Call("CheckNameFormat", Row(workbook, 1)[2].Substring("Name (ID)=".Length)));
-                    string[] third = Row(workbook, 2);
+                    Assert.True((bool)new Correction_Deduction().Call("CheckNameFormat", Row(workbook, 2)[2].Substring("Name (ID)=".Length)));
+                    string[] third = Row(workbook, 3);
                     Assert.Equal(new[] { "Sl. No.=3", "Name (ID)=Bala Iyer(8)", "Amount of Payment=300", "Paid/Credited Date=", "Challan No.=", "Remarks for Deduction=", "Book Entry=No" },
                         new[] { 1, 2, 5, 6, 16, 17, 18 }.Select(c => third[c]));
-                    Assert.Null(workbook.GetSheet("Details").GetRow(3));
+                    Assert.Null(workbook.GetSheet("Details").GetRow(4));
 
                     var sections = Db.Query("SELECT section_name || '(' || tax_name || ')' FROM tax_section WHERE form_id = 2 AND section_name <> '194I' ORDER BY section_id");
                     Assert.Equal(sections.Rows.Cast<DataRow>().Select(r => (string)r[0]), Column(workbook.GetSheet("Section"), 1));
@@ -152,8 +153,8 @@ namespace Tests
                     if (form == FormType.Form27)
                         expected.AddRange(new[] { "TDS Rate As Per=A", "15CA Ack.No.=123456789012", "Nature of Remittance=Dividend", "Country Residence=United Kingdom",
                             "Grossing up Indicator=Yes", "Email ID=a@b.in", "Contact Number=9800000000", "Address of Ded=Pune", "Identification number=X1" });
-                    Assert.Equal(expected, Row(workbook, 1));
-                    Assert.Equal("Sl. No.=3", Row(workbook, 2)[1]);
+                    Assert.Equal(expected, Row(workbook, 2));
+                    Assert.Equal("Sl. No.=3", Row(workbook, 3)[1]);
 
                     Assert.Contains(form == FormType.Form24 ? "Asha Rao(7) - " : "Asha Rao(7)", masters);
                     Assert.DoesNotContain("Chandra", masters);

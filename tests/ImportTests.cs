@@ -78,8 +78,8 @@ namespace Tests
                 {
                     HSSFWorkbook workbook;
                     ISheet details = Exported(b, out workbook);
-                    details.GetRow(1).GetCell(8).SetCellValue(157.56);
-                    details.GetRow(2).GetCell(5).SetCellValue(350);
+                    details.GetRow(2).GetCell(8).SetCellValue(157.56);
+                    details.GetRow(3).GetCell(5).SetCellValue(350);
                     Site.Open(new Opening { Branch = b.Id }, p =>
                     {
                         Import(p, workbook);
@@ -107,8 +107,8 @@ namespace Tests
                 {
                     HSSFWorkbook workbook;
                     ISheet details = Exported(b, out workbook);
-                    details.GetRow(1).GetCell(3).SetCellValue("ABCXR1234K");
-                    details.GetRow(2).GetCell(6).SetCellValue("15/08/2023");
+                    details.GetRow(2).GetCell(3).SetCellValue("ABCXR1234K");
+                    details.GetRow(3).GetCell(6).SetCellValue("15/08/2023");
                     string link = null;
                     Site.Open(new Opening { Branch = b.Id }, p =>
                     {
@@ -120,8 +120,9 @@ namespace Tests
                     });
                     Assert.Equal("~\\UserFiles\\2023-24\\" + b.Id + "\\Correction\\Form26\\Q1\\ExcelImport\\ErrorList.html", link);
                     string html = File.ReadAllText(Path.Combine(HttpRuntime.AppDomainAppPath, link.Substring(2).Replace('\\', Path.DirectorySeparatorChar)));
-                    Assert.Contains("<td>2</td><td>PAN</td><td>PAN entered is not correct.", html);
-                    Assert.Contains("<td>3</td><td>Paid/Credited Date</td><td>Paid/Credited Date should fall in the quarter, 01-04-2023 to 30-06-2023.</td>", html);
+                    // The bad cells sit on sheet rows 3 and 4 (row indexes 2 and 3).
+                    Assert.Contains("<td>3</td><td>PAN</td><td>PAN entered is not correct.", html);
+                    Assert.Contains("<td>4</td><td>Paid/Credited Date</td><td>Paid/Credited Date should fall in the quarter, 01-04-2023 to 30-06-2023.</td>", html);
                     Assert.Empty(Corrections(b));
                     Assert.Equal(0L, Db.Scalar("SELECT count(*) FROM correction_challan WHERE branch_id = @p0", b.Id));
                 }
@@ -161,27 +162,31 @@ namespace Tests
         /// <summary>
         /// The duplicate passes: 1, rows of one name and PAN with another serial number; 2, rows of one serial number with
         /// another name, PAN or transporter mark; 3 (24Q), pass 1 again for real PANs only, so a placeholder PAN shared by
-        /// several people is reported by pass 1 alone.
+        /// several people is reported by pass 1 alone. RowNo is the data row index the import gives, so the messages name
+        /// sheet rows from 3.
         /// </summary>
         [Fact]
         public void DuplicatePasses()
         {
             var page = new Correction_Deduction();
-            Func<object, string[]> found = rows => ((System.Collections.Generic.List<Jalsano.TDS.BusinessObjects.ErrorList>)page.Call("ValidateDuplicateRecords", rows))
+            System.Collections.Generic.List<ErrorList> errors = null;
+            Func<object, string[]> found = rows => (errors = (System.Collections.Generic.List<ErrorList>)page.Call("ValidateDuplicateRecords", rows))
                 .Select(e => e.RowNo + " " + e.ColName).ToArray();
-            Assert.Equal(new[] { "3 Deductee Serial No", "5 Name", "5 PAN", "5 Is Transporter" }, found(new[]
+            Assert.Equal(new[] { "1 Deductee Serial No", "3 Name", "3 PAN", "3 Is Transporter" }, found(new[]
             {
-                new DeductionForm26 { RowNo = 2, DeducteeName = "Asha", PAN = "ABCPR1234K", DeducteeSerialNo = 7 },
-                new DeductionForm26 { RowNo = 3, DeducteeName = "Asha", PAN = "ABCPR1234K", DeducteeSerialNo = 9 },
-                new DeductionForm26 { RowNo = 4, DeducteeName = "Bala", PAN = "ABCPI5678L", DeducteeSerialNo = 8 },
-                new DeductionForm26 { RowNo = 5, DeducteeName = "Bala I", PAN = "ABCPI5678M", DeducteeSerialNo = 8, TransporterString = "Yes" }
+                new DeductionForm26 { RowNo = 0, DeducteeName = "Asha", PAN = "ABCPR1234K", DeducteeSerialNo = 7 },
+                new DeductionForm26 { RowNo = 1, DeducteeName = "Asha", PAN = "ABCPR1234K", DeducteeSerialNo = 9 },
+                new DeductionForm26 { RowNo = 2, DeducteeName = "Bala", PAN = "ABCPI5678L", DeducteeSerialNo = 8 },
+                new DeductionForm26 { RowNo = 3, DeducteeName = "Bala I", PAN = "ABCPI5678M", DeducteeSerialNo = 8, TransporterString = "Yes" }
             }.ToList()));
-            Assert.Equal(new[] { "3 Employee Serial No", "5 Employee Serial No", "3 Employee Serial No." }, found(new[]
+            // Data rows 0 and 1 are sheet rows 3 and 4.
+            Assert.Contains("in reference row 3, Serial No. given is '7'; In row 4 Serial No. is given as '9'", errors[0].Description);
+            Assert.Equal(new[] { "1 Employee Serial No", "3 Employee Serial No", "1 Employee Serial No." }, found(new[]
             {
-                new DeductionForm24 { RowNo = 2, EmployeeName = "Asha", PAN = "ABCPR1234K", EmployeeSerialNO = 7 },
-                new DeductionForm24 { RowNo = 3, EmployeeName = "Asha", PAN = "ABCPR1234K", EmployeeSerialNO = 9 },
-                new DeductionForm24 { RowNo = 4, EmployeeName = "Dev", PAN = "PANNOTAVBL", EmployeeSerialNO = 10 },
-                new DeductionForm24 { RowNo = 5, EmployeeName = "Dev", PAN = "PANNOTAVBL", EmployeeSerialNO = 11 }
+                new DeductionForm24 { RowNo = 0, EmployeeName = "Asha", PAN = "ABCPR1234K", EmployeeSerialNO = 7 },
+                new DeductionForm24 { RowNo = 1, EmployeeName = "Asha", PAN = "ABCPR1234K", EmployeeSerialNO = 9 },
+                new DeductionForm24 { RowNo = 2, EmployeeName = "Dev", PAN = "PANNOTAVBL", EmployeeSerialNO = 10 },
+                new DeductionForm24 { RowNo = 3, EmployeeName = "Dev", PAN = "PANNOTAVBL", EmployeeSerialNO = 11 }
             }.ToList()));
         }
     }

@@ -18,7 +18,8 @@
           </tr>
           <xsl:for-each select="DocumentElement/ErrorList">
             <tr>
-              <td><xsl:value-of select="RowNo" /></td>
+              <!-- RowNo is the 0-based data row index (the page's messages add 3): the sheet row is RowNo + 3. -->
+              <td><xsl:value-of select="RowNo + 3" /></td>
               <td><xsl:value-of select="ColName" /></td>
               <td><xsl:value-of select="Description" /></td>
             </tr>
