@@ -111,11 +111,6 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                        WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter AND challan_serial_no = " + challan + ")";
         }
 
-        private static NpgsqlParameter[] Statement(int branchId, int formType, int quarter, params NpgsqlParameter[] more)
-        {
-            return new[] { Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter) }.Concat(more).ToArray();
-        }
-
         /// <summary>The serial numbers of a hidden list ("3,7,12").</summary>
         private static int[] Serials(string list)
         {

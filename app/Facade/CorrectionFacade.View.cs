@@ -56,8 +56,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                          x.challan_serial_no AS ""SERIALNO"", x.non_ded_reason AS reason,
                          x.is_book_entry AS ""ISBOOKENTRY"", x.is_grossing_up AS ""ISGROSSINGUP"""
                 + string.Format(DeductionsOf, "deduction") + OnePage,
-                Db.Param("pageIndex", pageIndex), Db.Param("pageSize", pageSize),
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+                Statement(branchId, formType, quarter, Db.Param("pageIndex", pageIndex), Db.Param("pageSize", pageSize)));
             // The database has no one-byte integer: the smallint code becomes the byte column the page reads.
             DataColumn reason = rows.Columns.Add("NONDEDREASON", typeof(byte));
             reason.SetOrdinal(rows.Columns["reason"].Ordinal);
@@ -79,9 +78,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 DeductionColumns + ", count(*) OVER () AS record_count"
                 + string.Format(DeductionsOf, showAllRecords ? "deduction" : "filed_deduction") + SectionAndName
                 + " AND (@challanSerialNo = -1 OR x.challan_serial_no = @challanSerialNo)" + OnePage,
-                Db.Param("pageIndex", startRow), Db.Param("pageSize", pageSize),
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("challanSerialNo", challanSerialNo));
+                Statement(branchId, formType, quarter, Db.Param("pageIndex", startRow), Db.Param("pageSize", pageSize),
+                    Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("challanSerialNo", challanSerialNo)));
             var deductions = new List<eReturnDeductee>();
             foreach (DataRow row in rows.Rows)
             {
@@ -121,8 +119,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             return Convert.ToInt32(Db.Scalar(
                 "SELECT count(*)" + string.Format(DeductionsOf, showAllRecords ? "deduction" : "filed_deduction") + SectionAndName
                 + " AND (@challanSerialNo = -1 OR x.challan_serial_no = @challanSerialNo)",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("challanSerialNo", challanSerialNo)));
+                Statement(branchId, formType, quarter,
+                    Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("challanSerialNo", challanSerialNo))));
         }
 
         /// <summary>Column DEDUCTIONSERIALNO (int): the filed deductions of the section and name from serialNoFrom on, ascending.</summary>
@@ -132,8 +130,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 @"SELECT x.deduction_serial_no AS ""DEDUCTIONSERIALNO"""
                 + string.Format(DeductionsOf, "filed_deduction") + SectionAndName
                 + " AND x.deduction_serial_no >= @serialNoFrom ORDER BY x.deduction_serial_no",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("serialNoFrom", serialNoFrom));
+                Statement(branchId, formType, quarter,
+                    Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("serialNoFrom", serialNoFrom)));
         }
 
         /// <summary>The serial numbers that hold a correction record, ascending.</summary>
@@ -143,7 +141,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 @"SELECT deduction_serial_no FROM correction_deduction
                    WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter
                    ORDER BY deduction_serial_no",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+                Statement(branchId, formType, quarter));
             var serialNos = new List<int>();
             foreach (DataRow row in rows.Rows)
             {
@@ -157,17 +155,16 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         {
             return ToDeductions(Db.Query(
                 DeductionColumns + string.Format(DeductionsOf, "deduction") + Excluded + SectionAndName + OnePage,
-                Db.Param("pageIndex", pageIndex), Db.Param("pageSize", pageSize),
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("sectionId", sectionId), Db.Param("name", name)));
+                Statement(branchId, formType, quarter, Db.Param("pageIndex", pageIndex), Db.Param("pageSize", pageSize),
+                    Db.Param("sectionId", sectionId), Db.Param("name", name))));
         }
 
         public int GetExcludedDeductionDetailsCount(int branchId, int formType, int quarter, int sectionId, string name)
         {
             return Convert.ToInt32(Db.Scalar(
                 "SELECT count(*)" + string.Format(DeductionsOf, "deduction") + Excluded + SectionAndName,
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter),
-                Db.Param("sectionId", sectionId), Db.Param("name", name)));
+                Statement(branchId, formType, quarter,
+                    Db.Param("sectionId", sectionId), Db.Param("name", name))));
         }
 
         /// <summary>The filed deductions that no challan holds.</summary>
@@ -176,7 +173,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             return ToDeductions(Db.Query(
                 DeductionColumns + string.Format(DeductionsOf, "filed_deduction")
                 + " AND x.challan_serial_no IS NULL ORDER BY x.deduction_serial_no",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter)));
+                Statement(branchId, formType, quarter)));
         }
 
         /// <summary>
@@ -235,9 +232,8 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                      WHERE @serialNos::text IS NULL OR (SELECT count(*) FROM src) = (SELECT count(*) FROM wanted)
                     RETURNING 1)
                 SELECT (SELECT count(*) FROM added) AS added, (SELECT count(*) FROM wanted) AS wanted",
-                Db.Param("serialNos", serialNos), Db.Param("financialYear", financialYear),
-                Db.Param("status", (short)CorrectionStatus.Add),
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+                Statement(branchId, formType, quarter, Db.Param("serialNos", serialNos), Db.Param("financialYear", financialYear),
+                    Db.Param("status", (short)CorrectionStatus.Add)));
             return counts.Rows[0];
         }
 

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
 using Jalsano.TDS.BusinessObjects.EReturn;
+using Npgsql;
 
 namespace Jalsano.TDS.BusinessLayer.Facade
 {
@@ -17,6 +19,12 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         {
         }
 
+        /// <summary>The parameters @branchId, @formId and @quarter of one statement, then the others given.</summary>
+        private static NpgsqlParameter[] Statement(int branchId, int formType, int quarter, params NpgsqlParameter[] more)
+        {
+            return new[] { Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter) }.Concat(more).ToArray();
+        }
+
         // ---- opening the page
 
         /// <summary>True when the statement was filed (it has a batch header) with no deduction in it.</summary>
@@ -27,7 +35,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                                   WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter)
                      AND NOT EXISTS (SELECT 1 FROM filed_deduction
                                       WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter)",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+                Statement(branchId, formType, quarter));
             return (bool)nil;
         }
 
@@ -39,7 +47,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                     FROM batch_header
                    WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter
                    ORDER BY batch_header_id",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+                Statement(branchId, formType, quarter));
             var headers = new List<eReturnBatchHeader>();
             foreach (DataRow row in rows.Rows)
             {
@@ -71,7 +79,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                     FROM filed_challan
                    WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter
                    ORDER BY challan_serial_no",
-                Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter));
+                Statement(branchId, formType, quarter));
             var challans = new List<eReturnChallan>();
             foreach (DataRow row in rows.Rows)
             {
