@@ -498,6 +498,7 @@ public partial class Correction_Deduction : BasePage
                     ShowAlertMessage("Creation failed");
                     return;
                 }
+                hdnExcludedItems.Value = string.Empty;
             }
             else if (chkShowAllRecords.Checked)
             {
@@ -508,6 +509,7 @@ public partial class Correction_Deduction : BasePage
                     ShowAlertMessage("Creation Failed.");
                 }
             }
+            hdnSelectedItems.Value = string.Empty;
             navPanel.Visible = false;
             tblPagination.Visible = false;
         }

@@ -54,6 +54,36 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterCreateAllTheNextExcludedOneIsAddedAndCreated()
+        {
+            using (var b = new TestBranch())
+            {
+                b.AddBatchHeader(FormType.Form26, Quarter.Quarter1);
+                b.Deductee(1, "Ravi Traders");
+                b.Challan(1);
+                int[] regular = { 0, b.Regular(1, 1), b.Regular(2, 1), b.Regular(3, 1), b.Regular(4, 1), b.Regular(5, 1) };
+                b.Filed(1, 1, challan: 1, regular: regular[1]);
+                b.Filed(2, 1, challan: 1, regular: regular[2]);
+                Site.Open(new Opening { Branch = b.Id }, p =>
+                {
+                    foreach (var ticks in new[] { new[] { 3, 4 }, new[] { 5 } })
+                    {
+                        p.Run("btnViewExisting_Click");
+                        p.Get<CheckBox>("chkShowExcludeDedDetails").Checked = true;
+                        p.Run("chkShowExcludeDedDetails_CheckedChanged");
+                        p.Tick(ticks);
+                        p.Run("btnViewExistingAdd_Click");
+                        Assert.False(p.Alerted("Deduction(s) having Serial No(s)3,4,3,4 have been already added."));
+                        p.Run(ticks.Length > 1 ? "btnCreateAll_Click" : "btnViewExistingClose_Click");
+                        Assert.False(p.Alerted("Creation failed"));
+                    }
+                    Assert.Equal(3L, Db.Scalar("SELECT count(*) FROM correction_deduction WHERE branch_id = @p0 AND correction_status = @p1 AND deduction_id = ANY(@p2)",
+                        b.Id, (short)CorrectionStatus.Add, new[] { regular[3], regular[4], regular[5] }));
+                });
+            }
+        }
+
+        [Fact]
         public void UnlinkedDeductionsAreListedAndMarked()
         {
             using (var b = new TestBranch())
