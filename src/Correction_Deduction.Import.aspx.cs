@@ -41,10 +41,22 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     private void Correction_Import_Excel(string fullFilePath, string fileName, string errorFilePath)
     {
-        ISheet details;
-        using (FileStream file = new FileStream(fullFilePath, FileMode.Open, FileAccess.Read))
+        ISheet details = null;
+        try
         {
-            details = new HSSFWorkbook(file).GetSheet("Details");
+            using (FileStream file = new FileStream(fullFilePath, FileMode.Open, FileAccess.Read))
+            {
+                details = new HSSFWorkbook(file).GetSheet("Details");
+            }
+        }
+        catch
+        {
+            // A file that is no .xls workbook is reported below, as one without a Details sheet.
+        }
+        if (details == null || details.GetRow(1) == null)
+        {
+            ShowAlertMessage(fileName + " has no Details sheet to import. Nothing was imported.");
+            return;
         }
         int branchId = SessionHelper.Current.SelectedBranchID;
         List<TaxSections> sections = new DeductionFacade().GetTaxSections(branchId, (int)_formType, (int)_quarter);
@@ -117,7 +129,11 @@ public partial class Correction_Deduction : BasePage
                 dedids = challans.AsEnumerable().First(challan => challan.Field<int>("CHALLANSERIALNO") == link.Key.ChallanSerialNo)
             }, sections.First(section => section.SectionId == link.Key.SectionId)))
             .ToList();
-        int imported = facade.SaveImportedCorrections(deductionRecords, challanRecords);
+        int imported = facade.SaveImportedCorrections(deductionRecords, challanRecords, Common.ConvertToInt(SessionHelper.Current.FinYear));
+        if (imported > 0 && hdnIsCorrEReturnValid.Value == "1")
+        {
+            UpdateCorrectionDetails();
+        }
         ShowAlertMessage(imported + " row(s) imported from " + fileName + ".");
     }
 

@@ -84,12 +84,15 @@ namespace Tests
                     {
                         Import(p, workbook);
                         Assert.True(p.Alerted("2 row(s) imported from Corrected.xls."));
+                        Assert.Equal("0", p.Get<HiddenField>("hdnIsCorrEReturnValid").Value);
                         Assert.False(p.Get<HyperLink>("hlnkOpenErrors").Visible);
                         p.Run("btnShowAll_Click");
                         Assert.Equal(new[] { "1 Update", "3 Update" }, p.Listed());
                     });
                     Assert.Equal(new[] { "1 2 1000.00 157.56 15/05/2023 2 Asha Rao", "3 2 350.00 0.00 - - Bala Iyer" }, Corrections(b));
                     Assert.Equal("2 9 2", Db.Scalar("SELECT challan_serial_no || ' ' || section_id || ' ' || update_indicator FROM correction_challan WHERE branch_id = @p0", b.Id));
+                    Assert.Equal(false, Db.Scalar("SELECT is_valid FROM correction_statement WHERE branch_id = @p0 AND form_id = 2 AND quarter = 1 AND revise_number = 1", b.Id));
+                    Assert.Equal(2L, Db.Scalar("SELECT count(*) FROM correction_deduction WHERE branch_id = @p0 AND financial_year = 2023", b.Id));
                 }
                 finally
                 {
@@ -130,6 +133,23 @@ namespace Tests
                 {
                     ExportTests.Cleanup(b);
                 }
+            }
+        }
+
+        [Fact]
+        public void WorkbookWithoutDetailsSheetIsReportedAndNothingSaved()
+        {
+            using (var b = new TestBranch())
+            {
+                var workbook = new HSSFWorkbook();
+                workbook.CreateSheet("Challans").CreateRow(1).CreateCell(0).SetCellValue("Sl. No.");
+                Site.Open(new Opening { Branch = b.Id }, p =>
+                {
+                    Import(p, workbook);
+                    Assert.True(p.Alerted("Corrected.xls has no Details sheet to import. Nothing was imported."));
+                    Assert.Equal("1", p.Get<HiddenField>("hdnIsCorrEReturnValid").Value);
+                });
+                Assert.Equal(0L, Db.Scalar("SELECT count(*) FROM correction_deduction WHERE branch_id = @p0", b.Id));
             }
         }
 

@@ -85,7 +85,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             { "update_indicator", "@updateindicator" }, { "matched_id", "@MatchedId" }, { "cert_no", "@printcertno" },
             { "tds_rate_as_per", "@lowertax" }, { "ack_no", "@acknowledgementnumber" }, { "remittance_id", "NULLIF(@REMITTANCEID, -1)" },
             { "country_id", "NULLIF(@CountryID, -1)" }, { "email_ded", "@Email" }, { "contact_no_ded", "@ContactNo" },
-            { "address_ded", "@Address" }, { "ident_num_ded", "@IDENTNUM" }
+            { "address_ded", "@Address" }, { "ident_num_ded", "@IDENTNUM" }, { "financial_year", "@financialYear" }
         });
 
         /// <summary>
@@ -130,9 +130,10 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// <summary>
         /// Saves the records of an imported workbook in one transaction: each deduction record (BuildDeductionRecord) as
         /// the correction of its deduction, each challan record (BuildChallanRecord) as the correction of its challan;
-        /// a correction saved before under the same serial number is replaced. Gives the number of deductions saved.
+        /// a correction saved before under the same serial number is replaced; the deductions with the financial year
+        /// given. Gives the number of deductions saved.
         /// </summary>
-        public int SaveImportedCorrections(List<object> deductions, List<object> challans)
+        public int SaveImportedCorrections(List<object> deductions, List<object> challans, int financialYear)
         {
             using (var connection = new NpgsqlConnection(Db.ConnectionString))
             {
@@ -141,7 +142,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 {
                     foreach (object record in deductions)
                     {
-                        SaveRecord(connection, transaction, ImportedDeduction, record);
+                        SaveRecord(connection, transaction, ImportedDeduction, record, Db.Param("financialYear", financialYear));
                     }
                     foreach (object record in challans)
                     {
@@ -155,12 +156,13 @@ namespace Jalsano.TDS.BusinessLayer.Facade
 
         /// <summary>
         /// Runs the statement with the record's members that it names (@member, the letter case as written: a challan
-        /// record has both updateIndicator and UpdateIndicator); a char is sent as text.
+        /// record has both updateIndicator and UpdateIndicator), and the parameters given; a char is sent as text.
         /// </summary>
-        private static void SaveRecord(NpgsqlConnection connection, NpgsqlTransaction transaction, string sql, object record)
+        private static void SaveRecord(NpgsqlConnection connection, NpgsqlTransaction transaction, string sql, object record, params NpgsqlParameter[] more)
         {
             using (var command = new NpgsqlCommand(sql, connection, transaction))
             {
+                command.Parameters.AddRange(more);
                 foreach (PropertyInfo member in record.GetType().GetProperties())
                 {
                     if (Regex.IsMatch(sql, "@" + member.Name + @"\b"))
