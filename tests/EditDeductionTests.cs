@@ -50,5 +50,23 @@ namespace Tests
                 });
             }
         }
+
+        [Fact]
+        public void EditedAndSavedDeductionKeepsItsDates()
+        {
+            using (var s = new Statement())
+            {
+                s.Deductee(1, "Gamma", "ABCDE1234F").Challan(4, 900).Filed(5, 1, 9, 4, 9000, 900);
+                Site.Open(s.Opening(), p =>
+                {
+                    p.Hidden("hdnUpdateItems", "5");
+                    p.Run("btnSearch_Click");
+                    Edit(p, "5");
+                    Assert.Equal("10/05/2023", p.Text("txtCreditedDate"));
+                    p.Run("btnUpdate_Click");
+                });
+                Assert.Equal("2023-05-10 2023-05-10", Db.Scalar("SELECT payment_date || ' ' || deducted_date FROM correction_deduction WHERE branch_id = @p0", s.Id));
+            }
+        }
     }
 }

@@ -1,11 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Globalization;
 using System.Reflection;
-using System.Threading;
 using System.Web;
-using System.Web.Configuration;
 using System.Web.UI.WebControls;
 using Jalsano.Framework;
 using Jalsano.TDS.BusinessObjects;
@@ -21,24 +18,9 @@ namespace Tests
     {
         /// <summary>
         /// Gives the page's FileUpload the workbook as the posted file "Corrected.xls" of a postback (the FileUpload
-        /// reads Request.Files only on a postback; both are Mono's internals) and clicks Import, under the culture of
-        /// the site's globalization setting, which a request through the pipeline runs under.
+        /// reads Request.Files only on a postback; both are Mono's internals) and clicks Import.
         /// </summary>
         private static void Import(Correction_Deduction p, HSSFWorkbook workbook)
-        {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo(((GlobalizationSection)WebConfigurationManager.GetSection("system.web/globalization")).Culture);
-            try
-            {
-                Click(p, workbook);
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = culture;
-            }
-        }
-
-        private static void Click(Correction_Deduction p, HSSFWorkbook workbook)
         {
             var written = new MemoryStream();
             workbook.Write(written);
@@ -125,7 +107,7 @@ namespace Tests
                     string html = File.ReadAllText(Path.Combine(HttpRuntime.AppDomainAppPath, link.Substring(2).Replace('\\', Path.DirectorySeparatorChar)));
                     // The bad cells sit on sheet rows 3 and 4 (row indexes 2 and 3).
                     Assert.Contains("<td>3</td><td>PAN</td><td>PAN entered is not correct.", html);
-                    Assert.Contains("<td>4</td><td>Paid/Credited Date</td><td>Paid/Credited Date should fall in the quarter, 01-04-2023 to 30-06-2023.</td>", html);
+                    Assert.Contains("<td>4</td><td>Paid/Credited Date</td><td>Paid/Credited Date should fall in the quarter, 01/04/2023 to 30/06/2023.</td>", html);
                     Assert.Empty(Corrections(b));
                     Assert.Equal(0L, Db.Scalar("SELECT count(*) FROM correction_challan WHERE branch_id = @p0", b.Id));
                 }

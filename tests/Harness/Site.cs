@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Web;
 using System.Web.Compilation;
+using System.Web.Configuration;
 using System.Web.Hosting;
 using System.Web.SessionState;
 using System.Web.UI;
@@ -33,9 +35,10 @@ namespace Tests.Harness
         private sealed class Stop : Exception { }
 
         /// <summary>
-        /// Builds the real page from its markup and runs it up to PreLoad: there it sets what Page_Load sets before
-        /// its licence check, runs what Page_Load runs after it, then <paramref name="test"/>, and stops the request
-        /// before Page_Load. The exceptions of the test come out of here.
+        /// Builds the real page from its markup and runs it up to PreLoad, under the culture of the site's globalization
+        /// section as a request does: there it sets what Page_Load sets before its licence check, runs what Page_Load
+        /// runs after it, then <paramref name="test"/>, and stops the request before Page_Load. The exceptions of the
+        /// test come out of here.
         /// </summary>
         public static void Open(Opening o, Action<Correction_Deduction> test)
         {
@@ -69,6 +72,10 @@ namespace Tests.Harness
                 }
                 throw new Stop();
             };
+            var globalization = (GlobalizationSection)WebConfigurationManager.GetSection("system.web/globalization");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture, uiCulture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(globalization.Culture);
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo(globalization.UICulture);
             try
             {
                 page.ProcessRequest(context);
@@ -81,6 +88,8 @@ namespace Tests.Harness
             finally
             {
                 HttpContext.Current = null;
+                Thread.CurrentThread.CurrentCulture = culture;
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
             }
             if (failure != null)
                 ExceptionDispatchInfo.Capture(failure).Throw();
