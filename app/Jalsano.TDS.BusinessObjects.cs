@@ -8,8 +8,8 @@ namespace Jalsano.TDS.BusinessObjects
 {
     public class NonEmployee
     {
-        public bool IsTransporter { get; set; }      // Convert.ToString(...) only
-        public string PANReference { get; set; }     // assigned to HiddenField.Value
+        public bool IsTransporter { get; set; }
+        public string PANReference { get; set; }
     }
 
     public class CorrectionDetails

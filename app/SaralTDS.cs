@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// Code of the site's master page (SaralTDS.master): the page header text and the page title.
+/// Code of the site's master page (SaralTDS.master): the panel header text that a page sets.
 /// </summary>
 public class SaralTDS : System.Web.UI.MasterPage
 {

@@ -32,8 +32,8 @@ public partial class Correction_Deduction : BasePage
     };
 
     /// <summary>
-    /// Imports the Details sheet of a corrected workbook, in the layout btnExport_Click writes (the headers in the
-    /// first row, a deduction a row below). Each cell is checked with the page's validators where the form has its
+    /// Imports the Details sheet of a corrected workbook, in the layout btnExport_Click writes (a title on row 1, the
+    /// headers on row 2, a deduction a row from row 3). Each cell is checked with the page's validators where the form has its
     /// column, the rows with ValidateDuplicateRecords, and each row must name a deduction (and challan) of the filed
     /// statement. With any error nothing is saved: the errors go to ErrorList.html beside the workbook and the
     /// "View Error(s)" link points at it. Otherwise every row is saved as an update of its deduction, with the

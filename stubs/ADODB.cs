@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace ADODB
 {
-    public enum CursorLocationEnum { adUseServer = 2, adUseClient = 3 }
+    public enum CursorLocationEnum { adUseClient = 3 }
 
     public enum CursorTypeEnum { adOpenStatic = 3 }
 

@@ -10,7 +10,7 @@ using Jalsano.TDS.BusinessObjects.EReturn;
 
 namespace Jalsano.TDS.BusinessLayer.Facade
 {
-    // bulk update, export and download (issue 5)
+    /// <summary>Bulk update, export and download.</summary>
     public partial class CorrectionFacade
     {
         /// <summary>

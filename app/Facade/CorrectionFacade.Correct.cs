@@ -9,7 +9,7 @@ using Npgsql;
 
 namespace Jalsano.TDS.BusinessLayer.Facade
 {
-    // correct, save and remove deductions (issue 4)
+    /// <summary>Correct, save and remove deductions.</summary>
     public partial class CorrectionFacade
     {
         /// <summary>The values that correction_deduction, filed_deduction and deduction hold under the same names.</summary>

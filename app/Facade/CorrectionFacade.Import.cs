@@ -7,7 +7,7 @@ using Npgsql;
 
 namespace Jalsano.TDS.BusinessLayer.Facade
 {
-    // import of the corrected workbook (issue 6)
+    /// <summary>Import of the corrected workbook.</summary>
     public partial class CorrectionFacade
     {
         /// <summary>

@@ -7,7 +7,7 @@ using Jalsano.TDS.BusinessObjects.EReturn;
 
 namespace Jalsano.TDS.BusinessLayer.Facade
 {
-    // view existing deductions and mark them (issue 3)
+    /// <summary>View the existing deductions and mark them.</summary>
     public partial class CorrectionFacade
     {
         // The deductions (alias x) of one table, filed_deduction or deduction (the regular data), of the

@@ -25,7 +25,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             return new[] { Db.Param("branchId", branchId), Db.Param("formId", formType), Db.Param("quarter", quarter) }.Concat(more).ToArray();
         }
 
-        // ---- opening the page
+        #region Opening the page
 
         /// <summary>True when the statement was filed (it has a batch header) with no deduction in it.</summary>
         public bool IsNilReturn(int branchId, int formType, int quarter)
@@ -87,5 +87,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             }
             return challans;
         }
+
+        #endregion
     }
 }

@@ -12,10 +12,10 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         }
 
         /// <summary>
-        /// One page (pageIndex from 1) of the branch's employees, by name. The page passes empty values for the
-        /// last four arguments, and nothing here reads them.
+        /// One page (pageIndex from 1) of the branch's employees, by name. The page asks for them all, with no name or
+        /// PAN to search for and no sort, and nothing here reads those four.
         /// </summary>
-        public List<Employee> GetEmployees(int pageIndex, int pageSize, int branchId, string arg4, string arg5, bool arg6, string arg7)
+        public List<Employee> GetEmployees(int pageIndex, int pageSize, int branchId, string searchName, string searchPAN, bool sortDescending, string sortColumn)
         {
             DataTable rows = Db.Query(
                 @"SELECT name, deductee_serial_no, pan
