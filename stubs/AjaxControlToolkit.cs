@@ -2,6 +2,7 @@
 // ModalPopupExtender shows or hides its popup panel: Show()/Hide() on the server decide how the panel renders,
 // and in the browser a click on the target control shows it, a click on the cancel control hides it.
 // The other extenders only hold their properties and render nothing.
+using System.Web.Script.Serialization;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -81,6 +82,12 @@ namespace AjaxControlToolkit
         public bool FirstRowSelected { get; set; }
         public string OnClientItemSelected { get; set; }
         public string CompletionListCssClass { get; set; }
+
+        /// <summary>An item with a value as well as a text, as the toolkit makes it: the JSON of {First: text, Second: value}.</summary>
+        public static string CreateAutoCompleteItem(string text, string value)
+        {
+            return new JavaScriptSerializer().Serialize(new Pair(text, value));
+        }
     }
 
     public class PopupControlExtender : Control

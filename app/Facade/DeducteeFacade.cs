@@ -36,5 +36,20 @@ namespace Jalsano.TDS.BusinessLayer.Facade
             }
             return employees;
         }
+
+        /// <summary>
+        /// Up to count of the branch's employees (or of its other deductees) whose name begins with prefix in any
+        /// case, by name: name, deductee_serial_no and pan.
+        /// </summary>
+        public DataTable GetDeducteesByName(int branchId, bool isEmployee, string prefix, int count)
+        {
+            return Db.Query(
+                @"SELECT name, deductee_serial_no, pan
+                    FROM deductee
+                   WHERE branch_id = @branchId AND is_employee = @isEmployee AND starts_with(lower(name), lower(@prefix))
+                   ORDER BY name, deductee_serial_no
+                   LIMIT @count",
+                Db.Param("branchId", branchId), Db.Param("isEmployee", isEmployee), Db.Param("prefix", prefix ?? string.Empty), Db.Param("count", count));
+        }
     }
 }

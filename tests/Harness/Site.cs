@@ -139,10 +139,20 @@ namespace Tests.Harness
         /// <summary>A whole request through the ASP.NET pipeline (modules, session, page), as a browser's GET.</summary>
         public static Reply Get(string page, string query)
         {
-            var worker = new Worker(page, query);
+            return Send(new Worker(page, query));
+        }
+
+        /// <summary>A POST of JSON to a page method (page + "/" + method), as the toolkit's script sends it.</summary>
+        public static Reply Post(string page, string method, string json)
+        {
+            return Send(new Worker(page, "") { PathInfo = "/" + method, Body = System.Text.Encoding.UTF8.GetBytes(json) });
+        }
+
+        private static Reply Send(Worker worker)
+        {
             HttpRuntime.ProcessRequest(worker);
             if (!worker.Done.WaitOne(60000))
-                throw new TimeoutException("no answer for " + page);
+                throw new TimeoutException("no answer for " + worker.GetUriPath());
             return worker.Reply;
         }
 
@@ -158,6 +168,8 @@ namespace Tests.Harness
         {
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public readonly Reply Reply = new Reply();
+            public string PathInfo = string.Empty;
+            public byte[] Body;
             private readonly string path;
             private readonly StringWriter body;
 
@@ -173,7 +185,7 @@ namespace Tests.Harness
 
             public override string GetUriPath()
             {
-                return path;
+                return path + PathInfo;
             }
 
             public override string GetFilePath()
@@ -183,7 +195,31 @@ namespace Tests.Harness
 
             public override string GetPathInfo()
             {
-                return string.Empty;
+                return PathInfo;
+            }
+
+            public override string GetHttpVerbName()
+            {
+                return Body == null ? "GET" : "POST";
+            }
+
+            public override string GetKnownRequestHeader(int index)
+            {
+                if (Body != null && index == HeaderContentType)
+                    return "application/json; charset=utf-8";
+                if (Body != null && index == HeaderContentLength)
+                    return Body.Length.ToString();
+                return base.GetKnownRequestHeader(index);
+            }
+
+            public override byte[] GetPreloadedEntityBody()
+            {
+                return Body;
+            }
+
+            public override bool IsEntireEntityBodyIsPreloaded()
+            {
+                return Body != null;
             }
 
             public override string GetFilePathTranslated()
