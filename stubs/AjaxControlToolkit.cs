@@ -1,6 +1,7 @@
 // STAND-IN for the AjaxControlToolkit extenders that the page declares (the toolkit isn't served here).
 // ModalPopupExtender shows or hides its popup panel: Show()/Hide() on the server decide how the panel renders,
 // and in the browser a click on the target control shows it, a click on the cancel control hides it.
+// AutoCompleteExtender asks its ServiceMethod for the items of what is typed in its target box and lists them there.
 // The other extenders only hold their properties and render nothing.
 using System.Web.Script.Serialization;
 using System.Web.UI;
@@ -73,11 +74,16 @@ namespace AjaxControlToolkit
     public class AutoCompleteExtender : Control
     {
         public string TargetControlID { get; set; }
-        public string ServiceMethod { get; set; }
+        /// <summary>Kept in the view state, as the toolkit keeps it: Page_Load sets it on the first request only.</summary>
+        public string ServiceMethod
+        {
+            get { return (string)ViewState["ServiceMethod"]; }
+            set { ViewState["ServiceMethod"] = value; }
+        }
         public string ServicePath { get; set; }
         public int MinimumPrefixLength { get; set; }
         public int CompletionInterval { get; set; }
-        public int CompletionSetCount { get; set; }
+        public int CompletionSetCount { get; set; } = 10;
         public bool EnableCaching { get; set; }
         public bool FirstRowSelected { get; set; }
         public string OnClientItemSelected { get; set; }
@@ -87,6 +93,31 @@ namespace AjaxControlToolkit
         public static string CreateAutoCompleteItem(string text, string value)
         {
             return new JavaScriptSerializer().Serialize(new Pair(text, value));
+        }
+
+        /// <summary>
+        /// Script that, once MinimumPrefixLength characters are typed in the target box, posts {prefixText, count} as JSON
+        /// to ServicePath (or the page) + "/" + ServiceMethod, lists the answers under the box, and on a click puts the
+        /// item's text in the box and calls OnClientItemSelected(box, args) with args.get_text() and args.get_value().
+        /// </summary>
+        protected override void OnPreRender(System.EventArgs e)
+        {
+            base.OnPreRender(e);
+            Control box = NamingContainer.FindControl(TargetControlID);
+            if (box == null || string.IsNullOrEmpty(ServiceMethod))
+                return;
+            string url = (string.IsNullOrEmpty(ServicePath) ? Page.Request.FilePath : ResolveUrl(ServicePath)) + "/" + ServiceMethod;
+            string script = "(function () { var box = document.getElementById('" + box.ClientID + "'), list = document.createElement('div');"
+                + " list.className = '" + CompletionListCssClass + "'; list.style.cssText = 'position:absolute;background:#fff;border:1px solid #999;cursor:pointer';"
+                + " box.parentNode.insertBefore(list, box.nextSibling); box.setAttribute('autocomplete', 'off');"
+                + " box.onkeyup = function () { list.innerHTML = ''; if (box.value.length < " + MinimumPrefixLength + ") return;"
+                + " var x = new XMLHttpRequest(); x.open('POST', '" + url + "'); x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');"
+                + " x.onload = function () { var r = JSON.parse(x.responseText); list.innerHTML = ''; (r.d || r).forEach(function (s) {"
+                + " var p = s.charAt(0) == '{' ? JSON.parse(s) : { First: s, Second: s }, item = list.appendChild(document.createElement('div'));"
+                + " item.textContent = p.First; item.onclick = function () { box.value = p.First; list.innerHTML = '';"
+                + " if (window['" + OnClientItemSelected + "']) window['" + OnClientItemSelected + "'](box, { get_text: function () { return p.First; }, get_value: function () { return p.Second; } }); }; }); };"
+                + " x.send(JSON.stringify({ prefixText: box.value, count: " + CompletionSetCount + " })); }; })();";
+            ScriptManager.RegisterStartupScript(this, typeof(AutoCompleteExtender), ClientID, script, true);
         }
     }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Configuration;
 using System.Web.Script.Serialization;
+using Jalsano.Framework;
 using Tests.Harness;
 using Xunit;
 
@@ -44,6 +45,26 @@ namespace Tests
                 {
                     Db.Exec("DELETE FROM deductee WHERE branch_id = @p0 AND deductee_serial_no BETWEEN 990001 AND 990005", b.Id);
                 }
+            }
+        }
+
+        [Fact]
+        public void NewDeductionSavedWithTheDeducteePickedInTheLookup()
+        {
+            using (var s = new Statement())
+            {
+                s.Deductee(7, "Jai Kumar", "ABCDE1234F").Deductee(8, "Jaya", "ABCDE1234G").Challan(1, 5000);
+                Site.Open(s.Opening(), p =>
+                {
+                    // As DeducteeSelected: the item's value "serial no|PAN" into hdnDeducteeSlNo and txtPAN; its text in txtName.
+                    string item = Items(Correction_Deduction.GetCorrNonEmployees("jai ", 10)).Single();
+                    string[] value = item.Split(new[] { " = " }, 0)[1].Split('|');
+                    SaveDeductionTests.Fill(p, -1, int.Parse(value[0]), CorrectionStatus.Add, item.Split(new[] { " = " }, 0)[0], value[1], "9", "2000", "200", 1);
+                    p.Run("btnUpdate_Click");
+                    Assert.True(p.Alerted("Record saved successfully."));
+                });
+                Assert.Equal(new object[] { 7, "Jai Kumar", "ABCDE1234F" },
+                    Db.Query("SELECT deductee_serial_no, deductee_name, deductee_pan FROM correction_deduction WHERE branch_id = @p0", s.Id).Rows[0].ItemArray);
             }
         }
     }

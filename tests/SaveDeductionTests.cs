@@ -12,7 +12,7 @@ namespace Tests
         private const string OverChallan = "Total Deposit amount of deductees is more than Challan amount actually deposited in bank.";
 
         /// <summary>The form as the user leaves it: the hidden keys that Edit (or New) set, and the values typed.</summary>
-        private static void Fill(Correction_Deduction p, int serial, int deductee, CorrectionStatus status, string name, string pan, string section, string payment, string tax, int challan)
+        internal static void Fill(Correction_Deduction p, int serial, int deductee, CorrectionStatus status, string name, string pan, string section, string payment, string tax, int challan)
         {
             p.Hidden("hdnDeductionSlNo", serial.ToString());
             p.Hidden("hdnDeducteeSlNo", deductee.ToString());

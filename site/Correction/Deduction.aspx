@@ -86,6 +86,13 @@
         show('pnlSearch', el('hdnSearch').value == '1');
     }
 
+    // A deductee picked in the name lookup (autoCompleteExtender): its value is "serial no|PAN".
+    function DeducteeSelected(source, eventArgs) {
+        var v = eventArgs.get_value().split('|');
+        el('hdnDeducteeSlNo').value = v[0];
+        el('txtPAN').value = v[1];
+    }
+
     // Ticks or clears every row checkbox boxId of one repeater; returns false so the link does not post back.
     function SelectAllRows(repeaterId, boxId, state) {
         var inputs = document.getElementsByTagName('input');
@@ -189,7 +196,7 @@
                 <td>Name</td>
                 <td>
                     <asp:TextBox ID="txtName" runat="server" />
-                    <ajaxToolkit:AutoCompleteExtender ID="autoCompleteExtender" runat="server" TargetControlID="txtName" MinimumPrefixLength="1" />
+                    <ajaxToolkit:AutoCompleteExtender ID="autoCompleteExtender" runat="server" TargetControlID="txtName" MinimumPrefixLength="1" OnClientItemSelected="DeducteeSelected" />
                 </td>
                 <td>PAN</td>
                 <td><asp:TextBox ID="txtPAN" runat="server" MaxLength="10" /></td>
