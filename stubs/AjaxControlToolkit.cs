@@ -14,9 +14,7 @@ namespace AjaxControlToolkit
         public string TargetControlID { get; set; }
         public string PopupControlID { get; set; }
         public string CancelControlID { get; set; }
-        public string OkControlID { get; set; }
         public string BackgroundCssClass { get; set; }
-        public bool DropShadow { get; set; }
 
         private bool Shown
         {
@@ -62,13 +60,7 @@ namespace AjaxControlToolkit
         public string ExpandControlID { get; set; }
         public string CollapseControlID { get; set; }
         public bool Collapsed { get; set; }
-        public string TextLabelID { get; set; }
-        public string CollapsedText { get; set; }
-        public string ExpandedText { get; set; }
         public string ImageControlID { get; set; }
-        public string ExpandedImage { get; set; }
-        public string CollapsedImage { get; set; }
-        public bool SuppressPostBack { get; set; }
     }
 
     public class AutoCompleteExtender : Control
@@ -82,12 +74,8 @@ namespace AjaxControlToolkit
         }
         public string ServicePath { get; set; }
         public int MinimumPrefixLength { get; set; }
-        public int CompletionInterval { get; set; }
         public int CompletionSetCount { get; set; } = 10;
-        public bool EnableCaching { get; set; }
-        public bool FirstRowSelected { get; set; }
         public string OnClientItemSelected { get; set; }
-        public string CompletionListCssClass { get; set; }
 
         /// <summary>An item with a value as well as a text, as the toolkit makes it: the JSON of {First: text, Second: value}.</summary>
         public static string CreateAutoCompleteItem(string text, string value)
@@ -108,7 +96,7 @@ namespace AjaxControlToolkit
                 return;
             string url = (string.IsNullOrEmpty(ServicePath) ? Page.Request.FilePath : ResolveUrl(ServicePath)) + "/" + ServiceMethod;
             string script = "(function () { var box = document.getElementById('" + box.ClientID + "'), list = document.createElement('div');"
-                + " list.className = '" + CompletionListCssClass + "'; list.style.cssText = 'position:absolute;background:#fff;border:1px solid #999;cursor:pointer';"
+                + " list.style.cssText = 'position:absolute;background:#fff;border:1px solid #999;cursor:pointer';"
                 + " box.parentNode.insertBefore(list, box.nextSibling); box.setAttribute('autocomplete', 'off');"
                 + " box.onkeyup = function () { list.innerHTML = ''; if (box.value.length < " + MinimumPrefixLength + ") return;"
                 + " var x = new XMLHttpRequest(); x.open('POST', '" + url + "'); x.setRequestHeader('Content-Type', 'application/json; charset=utf-8');"
@@ -125,9 +113,6 @@ namespace AjaxControlToolkit
     {
         public string TargetControlID { get; set; }
         public string PopupControlID { get; set; }
-        public string Position { get; set; }
-        public int OffsetX { get; set; }
-        public int OffsetY { get; set; }
     }
 
     public class MutuallyExclusiveCheckBoxExtender : Control
