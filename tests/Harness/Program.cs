@@ -37,6 +37,8 @@ namespace Tests.Harness
                 }
                 var host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", siteRoot);
                 failed = host.Run(Path.Combine(bin, "Tests.exe"), filter);
+                // Unloaded before the copies are removed, so that the site's file watchers report nothing after the last line.
+                AppDomain.Unload(host.Domain);
             }
             catch (Exception ex)
             {
@@ -81,6 +83,11 @@ namespace Tests.Harness
             Console.WriteLine(passed + " passed, " + failed + " failed");
             // A run in which no test ran fails too.
             return passed == 0 ? failed + 1 : failed;
+        }
+
+        public AppDomain Domain
+        {
+            get { return AppDomain.CurrentDomain; }
         }
 
         public override object InitializeLifetimeService()
