@@ -85,19 +85,17 @@ public partial class Correction_Deduction : BasePage
                                                     }).ToList();
             WriteToFile(" Step 21 - 8");
            
-            // The year bands skip 2013 itself. A FinYear of exactly 2013 falls through to the else
-            // branch and gets every reason, including values 7 and 8.
             if (SessionHelper.Current.FinYear.ConvertToInt() < 2013)
             {
                 WriteToFile(" Step 21 - 9");
-                // Before 2013, reason values 7 and 8 are excluded from both lists. From 2014 to
+                // Before 2013, reason values 7 and 8 are excluded from both lists. From 2013 to
                 // 2017 only 8 is excluded, and from 2018 on nothing is.
                 ddlNonDeductionReason.DataSource = nonDedList.Where(item => item.Value != 7 && item.Value != 8);
                 ddlSearchNonDedReason.DataSource = nonDedList.Where(item => item.Value != 7 && item.Value != 8);
 
                 WriteToFile(" Step 21 - 10");
             }
-            else if (SessionHelper.Current.FinYear.ConvertToInt() < 2018 && SessionHelper.Current.FinYear.ConvertToInt() > 2013)
+            else if (SessionHelper.Current.FinYear.ConvertToInt() < 2018 && SessionHelper.Current.FinYear.ConvertToInt() >= 2013)
             {
                 WriteToFile(" Step 21 - 11");
                 ddlNonDeductionReason.DataSource = nonDedList.Where(item => item.Value != 8);

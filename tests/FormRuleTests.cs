@@ -11,12 +11,12 @@ namespace Tests
         private const string CallCentre = "LOWER/NO DEDUCTION ON ACCOUNT OF BUSINESS OF OPERATION OF CALL CENTRE";
 
         /// <summary>
-        /// 26Q section 16: before 2013 reasons 7 and 8 are not offered; 2013 itself falls outside both year bands and
-        /// offers all; from 2017 reason 2 reads as the call-centre reason (in place, and 8 goes from 2014 to 2017).
+        /// 26Q section 16: before 2013 reasons 7 and 8 are not offered, from 2013 to 2017 only 8 is not; from 2017
+        /// reason 2 reads as the call-centre reason (in place).
         /// </summary>
         [Theory]
         [InlineData(2011, "0 1 2 3 4 5 6", "NO DEDUCTION U/S 197A (FORM 15G/15H)")]
-        [InlineData(2013, "0 1 2 3 4 5 6 7 8", "NO DEDUCTION U/S 197A (FORM 15G/15H)")]
+        [InlineData(2013, "0 1 2 3 4 5 6 7", "NO DEDUCTION U/S 197A (FORM 15G/15H)")]
         [InlineData(2017, "0 1 2 3 4 5 6 7", CallCentre)]
         public void NonDeductionReasonsOfSection16(int year, string values, string reason2)
         {

@@ -25,7 +25,7 @@ namespace Tests
         /// <summary>Whether the 26Q non-deduction reason is offered in the year (LoadNonDeductionReason).</summary>
         private static bool Allowed(int year, int reason)
         {
-            return year < 2013 ? reason != 7 && reason != 8 : year > 2013 && year < 2018 ? reason != 8 : true;
+            return year < 2013 ? reason != 7 && reason != 8 : year < 2018 ? reason != 8 : true;
         }
 
         private static void AssertItems(ListControl list, string firstValue, DataTable rows, string text, string value)
