@@ -20,17 +20,23 @@ public partial class Correction_Deduction : BasePage
        string _IsCorrEreturn = "";
 
         /// <summary>
-        /// Static field: one value shared by every request and user of this page type in the app
-        /// domain, not per session.
+        /// Kept in the page's view state, so each user's page keeps its own count across postbacks.
         /// </summary>
-        static int totalDedRowCount = 0;
+        int totalDedRowCount
+        {
+            get { return ViewState["totalDedRowCount"] == null ? 0 : (int)ViewState["totalDedRowCount"]; }
+            set { ViewState["totalDedRowCount"] = value; }
+        }
         string filedDate = string.Empty;
         List<int> UpdatedItems=new List<int>();
         /// <summary>
-        /// Static, so resetting it here affects all concurrent users of the page; every search,
-        /// open and close sets it back to 0.
+        /// Kept in the page's view state, so a search, open or close resets only this user's page.
         /// </summary>
-        static int editClicked = 0;
+        int editClicked
+        {
+            get { return ViewState["editClicked"] == null ? 0 : (int)ViewState["editClicked"]; }
+            set { ViewState["editClicked"] = value; }
+        }
        
     #endregion
 

@@ -51,6 +51,10 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// An edited deduction saved keeps its dates; another user's page opening its search meanwhile leaves this
+        /// page's edit in place (a section change keeps the challan).
+        /// </summary>
         [Fact]
         public void EditedAndSavedDeductionKeepsItsDates()
         {
@@ -63,6 +67,9 @@ namespace Tests
                     p.Run("btnSearch_Click");
                     Edit(p, "5");
                     Assert.Equal("10/05/2023", p.Text("txtCreditedDate"));
+                    new Correction_Deduction().Call("btnOpenSearch_Click", null, System.EventArgs.Empty);
+                    p.Run("ddlSection_SelectedIndexChanged");
+                    Assert.Equal("4", p.Text("txtChallanID"));
                     p.Run("btnUpdate_Click");
                 });
                 Assert.Equal("2023-05-10 2023-05-10", Db.Scalar("SELECT payment_date || ' ' || deducted_date FROM correction_deduction WHERE branch_id = @p0", s.Id));

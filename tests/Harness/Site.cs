@@ -105,7 +105,6 @@ namespace Tests.Harness
             p.Set("_correctionNumber", o.CorrectionNumber);
             p.Set("_IsCorrEreturn", o.IsValid);
             p.Hidden("hdnisUpdated", "");
-            p.Set("editClicked", 0);
             p.Get<Control>("chkShowAllRecords").Visible = new CorrectionFacade().IsNilReturn(o.Branch, (int)o.Form, (int)o.Quarter);
             var batches = new CorrectionFacade().GetCorrDeductorDetails(o.Branch, (int)o.Form, (int)o.Quarter);
             if (batches.Count > 0)
