@@ -369,6 +369,10 @@ public partial class Correction_Deduction : BasePage
         catch (Exception ex)
         {
             WriteToFile("Exception : " + ex.Message.ToString());
+            // The form is cleared, so no half-loaded record is left in it, and the failure is shown.
+            editClicked = 0;
+            ClearAllControls();
+            ShowAlertMessage(ex.Message);
         }
         WriteToFile("**************************End Repeter BtnEdit***************************************");
     }
