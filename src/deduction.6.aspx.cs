@@ -73,8 +73,8 @@ public partial class Correction_Deduction : BasePage
         destinationPath += @"\ExcelImport";
         CreateFolder(destinationPath);
         fullFilePath = destinationPath + "\\" + System.IO.Path.GetFileName(this.fileUpload.FileName);
-        // The error report is written to the parent of this folder. GenerateErrorFile takes
-        // Directory.GetParent of the path it is given.
+        // The error report is written to this folder: the import gives GenerateErrorFile the
+        // workbook's path, whose parent this folder is.
         errorFile = destinationPath;
 
         // An empty FileName means nothing was uploaded on this postback. The extension check and
@@ -104,9 +104,10 @@ public partial class Correction_Deduction : BasePage
                 }
                 catch (Exception ex)
                 {
-                    // A failed save is only reported. The File.Exists check below may still import
-                    // an older file left at the same path.
+                    // A failed save is reported and ends the import, so an older file left at the
+                    // same path is not imported in its place.
                     ShowAlertMessage(ex.Message);
+                    return;
                 }
 
                 // Clears the .html and .xml files in the ExcelImport folder after a new save.
