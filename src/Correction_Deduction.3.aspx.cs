@@ -28,10 +28,11 @@ public partial class Correction_Deduction : BasePage
         // pass, except the rate and book-entry fields, which are set only outside Form24.
         eReturnDeductee objDeduction = new eReturnDeductee();
 
-        // saveStatus holds only the result of the last checked row, so the success branch below
-        // depends on that save alone. If no row is checked it stays 0, and neither the alert nor
-        // the refresh happens.
+        // saveStatus holds the result of the last checked row and saveFailed whether any row failed,
+        // so success is reported only when every checked row was saved. If no row is checked
+        // saveStatus stays 0, and neither an alert nor the refresh happens.
         int saveStatus = 0;
+        bool saveFailed = false;
         for (int i = 0; i < rptrUpdatedBulkDeductions.Items.Count; i++)
         {
             CheckBox chk = (CheckBox)rptrUpdatedBulkDeductions.Items[i].FindControl("chkDedsSelect");
@@ -142,6 +143,7 @@ public partial class Correction_Deduction : BasePage
 
                 objDeduction.FinancialYear = Common.ConvertToInt(SessionHelper.Current.FinYear);
                 saveStatus = new CorrectionFacade().SaveCorrDeductionDetail(objDeduction);
+                saveFailed = saveFailed || saveStatus != 1;
 
                 // Correction details are refreshed after each successful save, but only when the
                 // page was opened for a valid correction e-return.
@@ -151,7 +153,7 @@ public partial class Correction_Deduction : BasePage
                 }
             }
         }
-        if (saveStatus == 1)
+        if (saveStatus == 1 && !saveFailed)
         {
             BasePage.ShowAlertMessage("Record saved successfully.");
             RemoveSelectedItemsForBulk();
@@ -162,6 +164,10 @@ public partial class Correction_Deduction : BasePage
             ClearAllControls();
 
 
+        }
+        else if (saveFailed)
+        {
+            BasePage.ShowAlertMessage("Total Deposit amount of deductees is more than Challan amount actually deposited in bank.");
         }
     }
 
@@ -187,6 +193,8 @@ public partial class Correction_Deduction : BasePage
 
     protected void btnExport_Click(object sender, EventArgs e)
     {
+        // The Excel processes already running belong to others; a failed export leaves them alone.
+        List<int> runningExcel = Process.GetProcessesByName("Excel").Select(p => p.Id).ToList();
         try
         {
             hlnkOpenErrors.Visible = false;
@@ -516,8 +524,8 @@ public partial class Correction_Deduction : BasePage
                     sheetChallan.ProtectSheet("<sheet-password>");
                     sheetRemittance.ProtectSheet("<sheet-password>");
                     sheetCountry.ProtectSheet("<sheet-password>");
-                    // OpenOrCreate writes over the file from its start.
-                    fs = new FileStream(exportedFilepath, FileMode.OpenOrCreate);
+                    // Create truncates the file, so no bytes of the earlier workbook remain after it.
+                    fs = new FileStream(exportedFilepath, FileMode.Create);
                     templateWorkbook.Write(fs);
                     fs.Close();
                     fs.Dispose();
@@ -544,9 +552,9 @@ public partial class Correction_Deduction : BasePage
             hlnkOpenErrors.Visible = true;
             hlnkOpenErrors.Text = appEx.Message;
             hlnkOpenErrors.NavigateUrl = "";
-            // On any export failure, every process named "Excel" on the server is killed. Errors
-            // from individual kills are ignored.
-            Process[] processes = Process.GetProcessesByName("Excel");
+            // On any export failure, the processes named "Excel" that started during this export are
+            // killed. Errors from individual kills are ignored.
+            Process[] processes = Process.GetProcessesByName("Excel").Where(p => !runningExcel.Contains(p.Id)).ToArray();
 
             foreach (Process p in processes)
             {
@@ -600,10 +608,11 @@ public partial class Correction_Deduction : BasePage
             hlnkMastersList.NavigateUrl = "..\\Download\\Download.aspx?URL=" + BasePage.Encrypt_Query_String_Local(mastersFilepath.Replace(".txt", ".zip"), sEncryptKey);
 
         }
-        catch (Exception)
+        catch (Exception ex)
         {
             hlnkOpenErrors.Visible = false;
             hlnkMastersList.Visible = false;
+            BasePage.ShowAlertMessage(ex.Message);
         }
     }
 

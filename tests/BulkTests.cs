@@ -120,6 +120,30 @@ namespace Tests
             }
         }
 
+        /// <summary>A row over its challan's deposit (1) fails before a row that saves (2): the failure is shown, the selection kept.</summary>
+        [Fact]
+        public void BulkSaveWithAFailedRowReportsTheFailure()
+        {
+            using (var b = new TestBranch())
+            {
+                Statement(b, 2);
+                Site.Open(new Opening { Branch = b.Id }, p =>
+                {
+                    p.Hidden("hdnDelete", "1,2");
+                    Ok(p, "2");
+                    foreach (RepeaterItem item in p.Get<Repeater>("rptrUpdatedBulkDeductions").Items)
+                        ((CheckBox)item.FindControl("chkDedsSelect")).Checked = true;
+                    p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = "1";
+                    p.Run("btnBulkUpdate_Click");
+
+                    Assert.False(p.Alerted("Record saved successfully."));
+                    Assert.True(p.Alerted("Total Deposit amount of deductees is more than Challan amount actually deposited in bank."));
+                    Assert.Equal("1,2", p.Get<HiddenField>("hdnDelete").Value);
+                    Assert.Equal(2, p.Get<MultiView>("mvDeduction").ActiveViewIndex);
+                });
+            }
+        }
+
         /// <summary>The save keeps every saved serial number, comma-separated: all of them leave the pending list.</summary>
         [Fact]
         public void SavedRowsLeaveThePendingList()

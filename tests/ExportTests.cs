@@ -173,6 +173,46 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// An export that fails (a folder stands where the workbook goes) shows its error, and an Excel process that
+        /// was running before it goes on running.
+        /// </summary>
+        [Fact]
+        public void FailedExportLeavesRunningExcelAlone()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), excel = Path.Combine(folder, "Excel");
+            Directory.CreateDirectory(folder);
+            File.Copy("/bin/sleep", excel);
+            System.Diagnostics.Process.Start("chmod", "+x " + excel).WaitForExit();
+            var running = System.Diagnostics.Process.Start(excel, "60");
+            using (var b = new TestBranch())
+            {
+                try
+                {
+                    Statement(b, FormType.Form26, 9);
+                    Directory.CreateDirectory(Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString(), "Correction", "Form26", "Q1",
+                        "ExcelExport", "Corr_Deduction_Form26_IncomeTax.xls"));
+                    Site.Open(new Opening { Branch = b.Id }, p =>
+                    {
+                        p.Get<MultiView>("mvDeduction").ActiveViewIndex = 2;
+                        p.Hidden("hdnUpdateItems", "1");
+                        p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = p.Get<DropDownList>("ddlBlkUpdateType").Items.FindByText("IncomeTax").Value;
+                        p.Run("btnExport_Click");
+                        Assert.True(p.Get<HyperLink>("hlnkOpenErrors").Visible);
+                        Assert.True(p.Alerted(p.Get<HyperLink>("hlnkOpenErrors").Text));
+                    });
+                    Assert.False(running.HasExited);
+                }
+                finally
+                {
+                    Cleanup(b);
+                    if (!running.HasExited)
+                        running.Kill();
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+
         [Fact]
         public void ExportWithoutTypeAsksForIt()
         {
