@@ -24,7 +24,7 @@ public partial class Correction_Deduction : BasePage
         /// </summary>
         int totalDedRowCount
         {
-            get { return ViewState["totalDedRowCount"] == null ? 0 : (int)ViewState["totalDedRowCount"]; }
+            get { return (int?)ViewState["totalDedRowCount"] ?? 0; }
             set { ViewState["totalDedRowCount"] = value; }
         }
         string filedDate = string.Empty;
@@ -34,7 +34,7 @@ public partial class Correction_Deduction : BasePage
         /// </summary>
         int editClicked
         {
-            get { return ViewState["editClicked"] == null ? 0 : (int)ViewState["editClicked"]; }
+            get { return (int?)ViewState["editClicked"] ?? 0; }
             set { ViewState["editClicked"] = value; }
         }
        

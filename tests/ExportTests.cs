@@ -50,20 +50,32 @@ namespace Tests
             return Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => Cell(sheet.GetRow(r), column)).Where(x => x != "").ToList();
         }
 
+        /// <summary>Runs the export of the pending updates "3,1" with the type from the bulk view.</summary>
+        private static void RunExport(Correction_Deduction p, string type)
+        {
+            p.Get<MultiView>("mvDeduction").ActiveViewIndex = 2;
+            p.Hidden("hdnUpdateItems", "3,1");
+            p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = p.Get<DropDownList>("ddlBlkUpdateType").Items.FindByText(type).Value;
+            p.Run("btnExport_Click");
+        }
+
+        /// <summary>The folder that the export of quarter 1 of the form writes to.</summary>
+        private static string ExportFolder(TestBranch b, FormType form)
+        {
+            return Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString(), "Correction", form.ToString(), "Q1", "ExcelExport");
+        }
+
         /// <summary>Exports the pending updates "3,1" with the type; gives the workbook and the masters list.</summary>
         internal static HSSFWorkbook Export(TestBranch b, FormType form, string type, out string masters)
         {
             Site.Open(new Opening { Branch = b.Id, Form = form }, p =>
             {
-                p.Get<MultiView>("mvDeduction").ActiveViewIndex = 2;
-                p.Hidden("hdnUpdateItems", "3,1");
-                p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = p.Get<DropDownList>("ddlBlkUpdateType").Items.FindByText(type).Value;
-                p.Run("btnExport_Click");
+                RunExport(p, type);
                 Assert.Equal(new[] { "True|Save Exported File", "True|Save Masters List File" },
                     new[] { "hlnkOpenErrors", "hlnkMastersList" }.Select(id => p.Get<HyperLink>(id).Visible + "|" + p.Get<HyperLink>(id).Text));
                 Assert.Equal(0, p.Get<DropDownList>("ddlBlkUpdateType").SelectedIndex);
             });
-            string folder = Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString(), "Correction", form.ToString(), "Q1", "ExcelExport");
+            string folder = ExportFolder(b, form);
             masters = File.ReadAllText(Path.Combine(folder, "Masters_List.txt"));
             using (var zip = Ionic.Zip.ZipFile.Read(Path.Combine(folder, "Masters_List.zip")))
                 Assert.Equal(new[] { "Masters_List.txt" }, zip.EntryFileNames);
@@ -190,14 +202,10 @@ namespace Tests
                 try
                 {
                     Statement(b, FormType.Form26, 9);
-                    Directory.CreateDirectory(Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString(), "Correction", "Form26", "Q1",
-                        "ExcelExport", "Corr_Deduction_Form26_IncomeTax.xls"));
+                    Directory.CreateDirectory(Path.Combine(ExportFolder(b, FormType.Form26), "Corr_Deduction_Form26_IncomeTax.xls"));
                     Site.Open(new Opening { Branch = b.Id }, p =>
                     {
-                        p.Get<MultiView>("mvDeduction").ActiveViewIndex = 2;
-                        p.Hidden("hdnUpdateItems", "1");
-                        p.Get<DropDownList>("ddlBlkUpdateType").SelectedValue = p.Get<DropDownList>("ddlBlkUpdateType").Items.FindByText("IncomeTax").Value;
-                        p.Run("btnExport_Click");
+                        RunExport(p, "IncomeTax");
                         Assert.True(p.Get<HyperLink>("hlnkOpenErrors").Visible);
                         Assert.True(p.Alerted(p.Get<HyperLink>("hlnkOpenErrors").Text));
                     });
