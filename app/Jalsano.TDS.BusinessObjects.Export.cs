@@ -1,5 +1,5 @@
 // The export row types: each class has exactly the property names that RemoveDeductionColumns
-// (Correction_Deduction.2.aspx.cs) removes or renames for its form. No property is a
+// (Correction_Deduction.ExcelHelpers.aspx.cs) removes or renames for its form. No property is a
 // Nullable<T>: the serial number is an int and the amounts and rates doubles (numbers in the sheet), every other
 // property a string, so that an empty value exports as "". The removed properties exist only because the page
 // removes them by name; CorrectionFacade.ExportRows fills the properties its query names.
