@@ -209,9 +209,9 @@ public partial class Correction_Deduction : BasePage
 
                 string exportFilename = string.Empty,
                     sourceFolder = Server.MapPath("..") + @"\Templates",
-                    drive = Server.MapPath(@"~"),
+                    siteRoot = Server.MapPath(@"~"),
                     strFolder = string.Empty;
-                int TAN = System.Convert.ToInt32(SessionHelper.Current.SelectedBranchID), FinancialYear = Common.ConvertToInt(SessionHelper.Current.FinYear);
+                int branchId = System.Convert.ToInt32(SessionHelper.Current.SelectedBranchID), FinancialYear = Common.ConvertToInt(SessionHelper.Current.FinYear);
                 // This gives the financial-year label, for example 2023 becomes "2023-24". It is
                 // used in both the folder path and the file name.
                 string forYear = Common.ConvertToString(FinancialYear) + "-" + Common.ConvertToString(FinancialYear + 1).Substring(2);
@@ -223,12 +223,12 @@ public partial class Correction_Deduction : BasePage
                 // The path is built one level at a time, and each level is created before
                 // descending. Example:
                 // ~\UserFiles\2023-24\<branch>\Correction\Form26\Q2\ExcelExport.
-                strFolder = @"" + drive;
+                strFolder = @"" + siteRoot;
                 strFolder = @"" + strFolder + @"\UserFiles";
                 CreateFolder(strFolder);
                 strFolder = @"" + strFolder + @"\" + forYear;
                 CreateFolder(strFolder);
-                strFolder = @"" + strFolder + @"\" + TAN;
+                strFolder = @"" + strFolder + @"\" + branchId;
                 CreateFolder(strFolder);
                 strFolder = @"" + strFolder + @"\Correction";
                 CreateFolder(strFolder);
@@ -261,33 +261,33 @@ public partial class Correction_Deduction : BasePage
 
                 // Dropdown index 1 maps to 5, index 2 maps to 2, and every other index maps to 4.
                 // This value is passed to the export queries as the status filter.
-                int sstatus = ddlBlkUpdateType.SelectedIndex == 1 ? (int)5 : ddlBlkUpdateType.SelectedIndex == 2 ? (int)2 : (int)4;
+                int correctionStatus = ddlBlkUpdateType.SelectedIndex == 1 ? (int)5 : ddlBlkUpdateType.SelectedIndex == 2 ? (int)2 : (int)4;
 
                 switch (_formType)
                 {
                     case Jalsano.Framework.FormType.Form24:
-                        ImportExportForm24 objImportExportForm24 = new CorrectionFacade().ExportForm24_Correction(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, dedcodeList, sstatus);
+                        ImportExportForm24 objImportExportForm24 = new CorrectionFacade().ExportForm24_Correction(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, dedcodeList, correctionStatus);
                         // The list's generic argument supplies the element type, so the table
                         // columns follow that type's properties before the unwanted columns are
                         // removed.
                         dtExport = RemoveDeductionColumns(GetTableFromList(objImportExportForm24.DeductionsForm24.GetType().GetGenericArguments()[0], objImportExportForm24.DeductionsForm24), (int)Jalsano.Framework.FormType.Form24);
-                        fileName = "Corr_Deduction_Form24_" + forYear + "_" + TAN + "_Q" + (int)_quarter + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
+                        fileName = "Corr_Deduction_Form24_" + forYear + "_" + branchId + "_Q" + (int)_quarter + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                         exportFilename = "Corr_Deduction_Form24";
                         // The template is chosen by the dropdown text, so every correction type's
                         // display text must match a template file in the Templates folder.
                         templateFilename = exportFilename + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                         break;
                     case Jalsano.Framework.FormType.Form26:
-                        ImportExportForm26 objImportExportForm26 = new CorrectionFacade().ExportForm26(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, dedcodeList, sstatus);
+                        ImportExportForm26 objImportExportForm26 = new CorrectionFacade().ExportForm26(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, dedcodeList, correctionStatus);
                         dtExport = RemoveDeductionColumns(GetTableFromList(objImportExportForm26.DeductionsForm26.GetType().GetGenericArguments()[0], objImportExportForm26.DeductionsForm26), (int)Jalsano.Framework.FormType.Form26);
-                        fileName = "Corr_Deduction_Form26_" + forYear + "_" + TAN + "_Q" + (int)_quarter + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
+                        fileName = "Corr_Deduction_Form26_" + forYear + "_" + branchId + "_Q" + (int)_quarter + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                         exportFilename = "Corr_Deduction_Form26";
                         templateFilename = exportFilename + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                         break;
                     case Jalsano.Framework.FormType.Form27:
-                        ImportExportForm27 objImportExportForm27 = new CorrectionFacade().ExportForm27_Correction(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, dedcodeList, sstatus);
+                        ImportExportForm27 objImportExportForm27 = new CorrectionFacade().ExportForm27_Correction(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, dedcodeList, correctionStatus);
                         dtExport = RemoveDeductionColumns(GetTableFromList(objImportExportForm27.DeductionsForm27.GetType().GetGenericArguments()[0], objImportExportForm27.DeductionsForm27), (int)Jalsano.Framework.FormType.Form27);
-                        fileName = "Corr_Deduction_Form27_" + forYear + "_" + TAN + "_Q" + (int)_quarter + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
+                        fileName = "Corr_Deduction_Form27_" + forYear + "_" + branchId + "_Q" + (int)_quarter + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                         exportFilename = "Corr_Deduction_Form27";
                         templateFilename = exportFilename + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                         break;
@@ -318,15 +318,15 @@ public partial class Correction_Deduction : BasePage
                     // reaches the outer catch.
                     try
                     {
-                        FileInfo objSourceWbFileInfo = new FileInfo(exportedFilepath);
+                        FileInfo exportedFileInfo = new FileInfo(exportedFilepath);
 
-                        if (objSourceWbFileInfo.Exists)
+                        if (exportedFileInfo.Exists)
                         {
-                            if (objSourceWbFileInfo.IsReadOnly)
+                            if (exportedFileInfo.IsReadOnly)
                             {
-                                objSourceWbFileInfo.IsReadOnly = false;
+                                exportedFileInfo.IsReadOnly = false;
                             }
-                            objSourceWbFileInfo.Delete();
+                            exportedFileInfo.Delete();
                         }
                         System.IO.File.Copy(sourceFolder + @"\" + templateFilename, exportedFilepath, true);
 
@@ -351,14 +351,14 @@ public partial class Correction_Deduction : BasePage
                     // previous one.
                     try
                     {
-                        FileInfo objMsWbFileInfo = new FileInfo(mastersFilepath);
-                        if (objMsWbFileInfo.Exists)
+                        FileInfo mastersFileInfo = new FileInfo(mastersFilepath);
+                        if (mastersFileInfo.Exists)
                         {
-                            if (objMsWbFileInfo.IsReadOnly)
+                            if (mastersFileInfo.IsReadOnly)
                             {
-                                objMsWbFileInfo.IsReadOnly = false;
+                                mastersFileInfo.IsReadOnly = false;
                             }
-                            objMsWbFileInfo.Delete();
+                            mastersFileInfo.Delete();
                         }
                     }
                     catch
@@ -424,9 +424,9 @@ public partial class Correction_Deduction : BasePage
                     taxSectionList = new DeductionFacade().GetTaxSections(Convert.ToInt32(SessionHelper.Current.SelectedBranchID), (int)_formType, (int)_quarter);
                     // Only the first entry named "194I" is removed here. The check in the loop
                     // skips any further entries with that name.
-                    int index194IIndex = taxSectionList.FindIndex(tax => tax.SectionName == "194I");
-                    if (index194IIndex != -1)
-                        taxSectionList.RemoveAt(index194IIndex);
+                    int section194IIndex = taxSectionList.FindIndex(tax => tax.SectionName == "194I");
+                    if (section194IIndex != -1)
+                        taxSectionList.RemoveAt(section194IIndex);
 
                     totalrowcount = (taxSectionList.Count > totalrowcount ? taxSectionList.Count : totalrowcount);
 
@@ -532,7 +532,7 @@ public partial class Correction_Deduction : BasePage
                     templateWorkbook = null;
                     // Download links are offered only after the workbook has been saved back to
                     // disk.
-                    Export_Excell_File(exportedFilepath, fileName, mastersFilepath);
+                    Export_Excel_File(exportedFilepath, fileName, mastersFilepath);
 
                     // The type is reset so the next export must choose again.
                     ddlBlkUpdateType.SelectedIndex = 0;
@@ -580,7 +580,7 @@ public partial class Correction_Deduction : BasePage
     /// This publishes an encrypted download link for the workbook and zips the masters list for a
     /// second link. Both links share one per-call key.
     /// </summary>
-    protected void Export_Excell_File(string exportedFilepath, string fileName, string mastersFilepath)
+    protected void Export_Excel_File(string exportedFilepath, string fileName, string mastersFilepath)
     {
         try
         {

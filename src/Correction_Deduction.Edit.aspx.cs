@@ -484,7 +484,7 @@ public partial class Correction_Deduction : BasePage
         }
 
         UpdateStatus(Common.ConvertToInt(hdnViewExistingPageIndex.Value), GetViewExistingRowCount(), Common.ConvertToInt(hdnViewExistingPageSize.Value));
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
         ddlCorrectionType.Enabled = !chkShowAllRecords.Checked;
     }
 
@@ -599,7 +599,7 @@ public partial class Correction_Deduction : BasePage
         ShowAlertMessage(recordsCount + " records added successfully.\\nClick Close and proceed with correction.");
     }
 
-    private void HideControls(bool value)
+    private void ShowSelectionControls(bool value)
     {
         btnViewExistingAdd.Visible = value;
         btnViewExistingAddAll.Visible = value;

@@ -597,7 +597,7 @@ public partial class Correction_Deduction : BasePage
         // The existing-entries pager is driven by the record count that LoadExistingDeductions
         // returns.
         UpdateStatus(Common.ConvertToInt(hdnViewExistingPageIndex.Value), totalRowCount, Common.ConvertToInt(hdnViewExistingPageSize.Value));
-        HideControls(true);
+        ShowSelectionControls(true);
         ddlCorrectionType.Enabled = true;
     }
     #endregion

@@ -22,9 +22,9 @@ public partial class Correction_Deduction : BasePage
 {
     #region Methods
 
-    private void LoadUpdatedBulkDeleteDeductions(int startRow, int pageSize, string updateItems, string deleteItems)
+    private void LoadUpdatedBulkDeleteDeductions(int pageIndex, int pageSize, string updateItems, string deleteItems)
     {
-        List<eReturnDeductee> updatedDeductees = new CorrectionFacade().GetUpdatedDeductionDetailsBulkUpdate(startRow, pageSize, SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, updateItems, deleteItems);
+        List<eReturnDeductee> updatedDeductees = new CorrectionFacade().GetUpdatedDeductionDetailsBulkUpdate(pageIndex, pageSize, SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, updateItems, deleteItems);
         // Dates are formatted to dd/MM/yyyy strings here, so the repeater binds text and does not
         // depend on the server culture.
         var lstUpdatedDeductions = (from ded in updatedDeductees
@@ -177,10 +177,10 @@ public partial class Correction_Deduction : BasePage
         }
     }
 
-    private void CreateFolder(string fielPath)
+    private void CreateFolder(string folderPath)
     {
-        if (!Directory.Exists(fielPath))
-            Directory.CreateDirectory(fielPath);
+        if (!Directory.Exists(folderPath))
+            Directory.CreateDirectory(folderPath);
     }
 
     /// <summary>
@@ -658,7 +658,7 @@ public partial class Correction_Deduction : BasePage
     /// Accepts any text double.TryParse reads as a number under the current culture, including
     /// decimals and exponents. It rejects values below zero; zero passes.
     /// </summary>
-    private bool fnCheckfnCheckNumberInExcel(string strTemp)
+    private bool fnCheckNumberInExcel(string strTemp)
     {
         bool blnFlg = true;
 
@@ -749,9 +749,9 @@ public partial class Correction_Deduction : BasePage
             string strBracketsContent = strName.Substring(strName.LastIndexOf('('));
             // If the only ")" comes before the last "(", this is -1 and the loop does not run, so
             // the name passes.
-            int bracketsContentLength = strBracketsContent.LastIndexOf(')');
+            int lastCloseBracketIndex = strBracketsContent.LastIndexOf(')');
 
-            for (int i = 0; i < bracketsContentLength; i++)
+            for (int i = 0; i < lastCloseBracketIndex; i++)
             {
                 if (i == 0)
                 {

@@ -646,9 +646,9 @@ public partial class Correction_Deduction : BasePage
         }
         else
         {
-            int challanSerialNo;
-            // The challan serial number returned here is not used.
-            LoadExistingDeductions(index, size, out challanSerialNo);
+            int recordCount;
+            // The record count returned here is not used.
+            LoadExistingDeductions(index, size, out recordCount);
         }
     }
 
@@ -725,9 +725,9 @@ public partial class Correction_Deduction : BasePage
     /// Only rows with status Update are kept after the filter, so the ACTIONDESC branches for
     /// Delete and Add never produce output.
     /// </summary>
-    private void LoadUpdatedBulkUpdateDeductions(int startRow, int pageSize, string updateItems, string deleteItems)
+    private void LoadUpdatedBulkUpdateDeductions(int pageIndex, int pageSize, string updateItems, string deleteItems)
     {
-        var datasource = new CorrectionFacade().GetUpdatedDeductionDetailsBulkUpdate(startRow, pageSize,
+        var datasource = new CorrectionFacade().GetUpdatedDeductionDetailsBulkUpdate(pageIndex, pageSize,
             SessionHelper.Current.SelectedBranchID, Convert.ToInt32(this._formType), Convert.ToInt32(this._quarter), updateItems, deleteItems).
             Where(ded => ded.CorrectionStatus == Jalsano.Framework.CorrectionStatus.Update).
             Select(ded => new

@@ -39,7 +39,7 @@ public partial class Correction_Deduction : BasePage
     /// "View Error(s)" link points at it. Otherwise every row is saved as an update of its deduction, with the
     /// challans the rows link, in one transaction.
     /// </summary>
-    private void Correction_Import_Excel(string fullFilePath, string fileName, string errorFilePath)
+    private void Correction_Import_Excel(string fullFilePath, string fileName, string errorFolder)
     {
         ISheet details = null;
         try
@@ -114,7 +114,7 @@ public partial class Correction_Deduction : BasePage
             errorSet.Tables.Add(ToDataTable(errors.OrderBy(error => error.RowNo).ToList()));
             // GenerateErrorFile writes into the folder of the path it is given: that of the workbook.
             GenerateErrorFile(errorSet, fullFilePath);
-            UpdateErrorLink(errorFilePath);
+            UpdateErrorLink(errorFolder);
             ShowAlertMessage(errors.Count + " error(s) found in " + fileName + ". Nothing was imported.");
             return;
         }
@@ -222,7 +222,7 @@ public partial class Correction_Deduction : BasePage
             {
                 if ((value = text(rate.Key)) != null)
                 {
-                    if (fnCheckfnCheckNumberInExcel(value))
+                    if (fnCheckNumberInExcel(value))
                         rate.Value(row, double.Parse(value));
                     else
                         fail(rate.Key, rate.Key + " should be a number of 0 or more.");

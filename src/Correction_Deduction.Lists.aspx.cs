@@ -335,11 +335,11 @@ public partial class Correction_Deduction : BasePage
     /// recordCount starts at 0 so an empty page reports no rows. Otherwise the total comes from the
     /// first row's RecordCount, which carries the full count across all pages, not just this page.
     /// </summary>
-    private void LoadExistingDeductions(int startRow, int pageSize, out int recordCount)
+    private void LoadExistingDeductions(int pageIndex, int pageSize, out int recordCount)
     {
         recordCount = 0;
         var existingDed = new CorrectionFacade()
-            .GetExistingDeductions(startRow, pageSize, SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter,
+            .GetExistingDeductions(pageIndex, pageSize, SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter,
             ddlViewExistingSection.SelectedItem == null ? -1 : ddlViewExistingSection.SelectedItem.Value.ConvertToInt(), txtViewExisitingName.Text.Trim(),
             chkShowAllRecords.Checked, 
             ddlChaSlNo.SelectedItem == null ? -1 : Convert.ToInt32(ddlChaSlNo.SelectedItem.Value));
@@ -387,10 +387,10 @@ public partial class Correction_Deduction : BasePage
     /// Unlike the existing-deductions loader, this reads SelectedItem on ddlSearchPAN and
     /// ddlSearchNonDedReason without a null check, so both lists must already be bound.
     /// </summary>
-    private void LoadUpdatedDeductions(int startRow, int pageSize, string updateItems, string deleteItems,
+    private void LoadUpdatedDeductions(int pageIndex, int pageSize, string updateItems, string deleteItems,
         string excludedItems, string unlinkedDedItems)
     {
-        var updatedDeductions = new CorrectionFacade().GetUpdatedDeductionDetails(startRow,
+        var updatedDeductions = new CorrectionFacade().GetUpdatedDeductionDetails(pageIndex,
             pageSize, SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter, updateItems, deleteItems, excludedItems, unlinkedDedItems,
                                                        txtSearchDedSerialNo.Text.Trim().ConvertToInt(), txtSearchName.Text.Trim(),
                                                        Convert.ToInt32(ddlSearchPAN.SelectedItem.Value), txtSection.Text.Trim(),

@@ -203,7 +203,7 @@ public partial class Correction_Deduction : BasePage
     /// <summary>
     /// Get the deductor type ID from form type and quarter name
     /// </summary>
-    public int GetDuductorTypeID()
+    public int GetDeductorTypeID()
     {
         // The deductor type is looked up for the branch selected in the session, together with the
         // page's form type and quarter.
@@ -249,17 +249,17 @@ public partial class Correction_Deduction : BasePage
         // The files are written next to filePath, in its parent directory, and never to filePath
         // itself. For example, a path ending in "\Out\Errors.xls" writes Traces_Errors.xml and
         // Error_List.html into "\Out".
-        string strXslxPath = "";
+        string strXslPath = "";
 
         DirectoryInfo objDir = Directory.GetParent(filePath);
-        string ErrorFile_path = objDir.FullName;
+        string errorFolderPath = objDir.FullName;
 
         // This name becomes the root element of the XML that WriteXml produces, and the stylesheet
         // reads that XML.
         dataSet.DataSetName = "DocumentElement";
 
         //To make existing Traces_Errors.xml and Error_List.html file visible in wwwroot folder
-        FileInfo fileInfo = new FileInfo(ErrorFile_path + "\\" + "Traces_Errors.xml");
+        FileInfo fileInfo = new FileInfo(errorFolderPath + "\\" + "Traces_Errors.xml");
         // A read-only file left by an earlier run would make the write below fail, so the flag is
         // cleared first.
         if (fileInfo.Exists && fileInfo.IsReadOnly)
@@ -267,7 +267,7 @@ public partial class Correction_Deduction : BasePage
             fileInfo.IsReadOnly = false;
         }
         // The same applies to the HTML output, which XmlWriter.Create overwrites further down.
-        fileInfo = new FileInfo(ErrorFile_path + "\\" + "Error_List.html");
+        fileInfo = new FileInfo(errorFolderPath + "\\" + "Error_List.html");
         if (fileInfo.Exists && fileInfo.IsReadOnly)
         {
             fileInfo.IsReadOnly = false;
@@ -275,27 +275,27 @@ public partial class Correction_Deduction : BasePage
 
         // The XML is written before the stylesheet check, so Traces_Errors.xml is refreshed even
         // when no HTML is produced.
-        dataSet.WriteXml(ErrorFile_path + "\\Traces_Errors.xml");
-        strXslxPath = Server.MapPath("~") + "\\Customization\\Traces_Errors_List.xsl";
+        dataSet.WriteXml(errorFolderPath + "\\Traces_Errors.xml");
+        strXslPath = Server.MapPath("~") + "\\Customization\\Traces_Errors_List.xsl";
 
         // The HTML is produced only when both the stylesheet under the site root and the freshly
         // written XML exist. Otherwise the method returns silently, and any older Error_List.html
         // is left as it was.
-        if (File.Exists(strXslxPath) && File.Exists(ErrorFile_path + "\\Traces_Errors.xml"))
+        if (File.Exists(strXslPath) && File.Exists(errorFolderPath + "\\Traces_Errors.xml"))
         {
             // XmlWriter.Create creates the file at once, so the existence check on the next line
             // sees the new, still empty file.
-            using (XmlWriter writer = XmlWriter.Create(ErrorFile_path + "\\Error_List.html"))
+            using (XmlWriter writer = XmlWriter.Create(errorFolderPath + "\\Error_List.html"))
             {
-                if (File.Exists(ErrorFile_path + "//Error_List.html"))
+                if (File.Exists(errorFolderPath + "//Error_List.html"))
                 {
                     XslCompiledTransform myXslTrans = new XslCompiledTransform();
                     XsltSettings xsltSettings = new XsltSettings();
                     // Scripting is turned on so that script blocks in the stylesheet can run.
                     // Without it, loading a stylesheet that contains such blocks fails.
                     xsltSettings.EnableScript = true;
-                    myXslTrans.Load(strXslxPath, xsltSettings, null);
-                    XPathDocument myXPathDoc = new XPathDocument(ErrorFile_path + "\\Traces_Errors.xml");
+                    myXslTrans.Load(strXslPath, xsltSettings, null);
+                    XPathDocument myXPathDoc = new XPathDocument(errorFolderPath + "\\Traces_Errors.xml");
                     myXslTrans.Transform(myXPathDoc, writer);
                 }
             }
@@ -460,10 +460,10 @@ public partial class Correction_Deduction : BasePage
         //get viewed details
         GetSelectedRecords();
 
-        int currrentPageIndex;
+        int currentPageIndex;
         // If the page box does not hold a number, nothing is reloaded, and the new page size is
         // not even stored.
-        if (!int.TryParse(txtViewExistingGoToPage.Text, out currrentPageIndex))
+        if (!int.TryParse(txtViewExistingGoToPage.Text, out currentPageIndex))
             return;
 
         // The page size is kept in the hidden field so that the other navigation handlers read the
@@ -475,29 +475,29 @@ public partial class Correction_Deduction : BasePage
         // 2 pages, so a current page of 3 is pulled back to 2.
         int pageCount = ((row_count - (row_count % pageSize)) / (pageSize)) + ((row_count % pageSize) > 0 ? 1 : 0);
         // With 0 rows the page count is 0, so the index becomes 0 and page 0 is requested.
-        if (currrentPageIndex > pageCount)
-            currrentPageIndex = pageCount;
+        if (currentPageIndex > pageCount)
+            currentPageIndex = pageCount;
 
-        hdnViewExistingPageIndex.Value = currrentPageIndex.ToString();
+        hdnViewExistingPageIndex.Value = currentPageIndex.ToString();
         // The "show all" check box chooses which loader fills the grid. The paging arithmetic is
         // the same for both.
         if (chkShowAllRecords.Checked)
         {
-            LoadAllExistingDeductions(currrentPageIndex, pageSize);
+            LoadAllExistingDeductions(currentPageIndex, pageSize);
         }
         else
         {
-            LoadViewExistingRecords(currrentPageIndex, pageSize);
+            LoadViewExistingRecords(currentPageIndex, pageSize);
         }
-        txtViewExistingGoToPage.Text = currrentPageIndex.ToString();
+        txtViewExistingGoToPage.Text = currentPageIndex.ToString();
 
         //To update the DB with previously selected records
         UpdateSelectUnselect();
 
-        UpdateStatus(currrentPageIndex, row_count, pageSize);
+        UpdateStatus(currentPageIndex, row_count, pageSize);
 
         //To Disable reset and calculate total controls if Last Page
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
     /// <summary>
@@ -529,7 +529,7 @@ public partial class Correction_Deduction : BasePage
         UpdateStatus(1, row_count, pageSize);
 
         //To Disable reset and calculate total controls if Last Page
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
     /// <summary>
@@ -571,7 +571,7 @@ public partial class Correction_Deduction : BasePage
         UpdateStatus(previousPageIndex, totalRecordsCount, pageSize);
 
         //To Disable reset and calculate total controls if Last Page
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
     /// <summary>
@@ -623,7 +623,7 @@ public partial class Correction_Deduction : BasePage
         UpdateStatus(newPageIndex, row_count, pageSize);
 
         //To Disable reset and calculate total controls if Last Page
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
     /// <summary>
@@ -659,7 +659,7 @@ public partial class Correction_Deduction : BasePage
         //To update the page status controls at the bottom.
         UpdateStatus(currentPageIndex, totalRecordsCount, pageSize);
         //To Disable reset and calculate total controls if Last Page
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
     /// <summary>
@@ -692,7 +692,7 @@ public partial class Correction_Deduction : BasePage
         UpdateStatus(count, row_count, pageSize);
 
         //To Disable reset and calculate total controls if Last Page
-        HideControls(!chkShowAllRecords.Checked);
+        ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
     #endregion
@@ -787,8 +787,8 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     protected void ddlUpdatedDedsGoTo_SelectedIndexChanged(object sender, EventArgs e)
     {
-        int currrentPageIndex;
-        if (!int.TryParse(txtUpdatedDedsGoToPage.Text, out currrentPageIndex))
+        int currentPageIndex;
+        if (!int.TryParse(txtUpdatedDedsGoToPage.Text, out currentPageIndex))
             return;
 
         hdnUpdatedDedsPageSize.Value = Convert.ToString(ddlUpdatedDedsGoTo.Text);
@@ -796,16 +796,16 @@ public partial class Correction_Deduction : BasePage
         // The count for this tab comes from GetDeductionsCount and not from totalDedRowCount.
         int row_count = GetDeductionsCount();
         int pageCount = ((row_count - (row_count % pageSize)) / pageSize) + ((row_count % pageSize) > 0 ? 1 : 0);
-        if (currrentPageIndex > pageCount)
-            currrentPageIndex = pageCount;
-        hdnUpdatedDedsPageIndex.Value = currrentPageIndex.ToString();
+        if (currentPageIndex > pageCount)
+            currentPageIndex = pageCount;
+        hdnUpdatedDedsPageIndex.Value = currentPageIndex.ToString();
         // The hidden item lists are passed on every reload, so each page reflects the same pending
         // updates, deletions, exclusions and unlinked items.
-        LoadUpdatedDeductions(currrentPageIndex, pageSize, hdnUpdateItems.Value, hdnDelete.Value, hdnExcludedItems.Value, hdnUnlinkedDedItems.Value);
+        LoadUpdatedDeductions(currentPageIndex, pageSize, hdnUpdateItems.Value, hdnDelete.Value, hdnExcludedItems.Value, hdnUnlinkedDedItems.Value);
 
-        txtUpdatedDedsGoToPage.Text = currrentPageIndex.ToString();
+        txtUpdatedDedsGoToPage.Text = currentPageIndex.ToString();
 
-        UpdateStatusOfUpdatedDeds(currrentPageIndex, row_count, pageSize);
+        UpdateStatusOfUpdatedDeds(currentPageIndex, row_count, pageSize);
     }
 
     /// <summary>
@@ -1000,8 +1000,8 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     protected void cmbBulkUpdateGoTo_SelectedIndexChanged(object sender, EventArgs e)
     {
-        int currrentPageIndex;
-        if (!int.TryParse(txtBulkUpdateGoToPage.Text, out currrentPageIndex))
+        int currentPageIndex;
+        if (!int.TryParse(txtBulkUpdateGoToPage.Text, out currentPageIndex))
             return;
 
         hdnBulkUpdatePageSize.Value = Convert.ToString(cmbBulkUpdateGoTo.Text);
@@ -1011,14 +1011,14 @@ public partial class Correction_Deduction : BasePage
         int row_count = GetUpdatedBulkUpdatedDeductionsCount(hdnUpdateItems.Value, hdnDelete.Value);
         int pageCount = ((row_count - (row_count % pageSize)) / pageSize) + ((row_count % pageSize) > 0 ? 1 : 0);
         // This clamps to the last page under the new size. With 0 rows the index becomes 0.
-        if (currrentPageIndex > pageCount)
-            currrentPageIndex = pageCount;
-        hdnBulkUpdatePageIndex.Value = currrentPageIndex.ToString();
-        LoadUpdatedBulkUpdateDeductions(currrentPageIndex, pageSize, hdnUpdateItems.Value, hdnDelete.Value);
+        if (currentPageIndex > pageCount)
+            currentPageIndex = pageCount;
+        hdnBulkUpdatePageIndex.Value = currentPageIndex.ToString();
+        LoadUpdatedBulkUpdateDeductions(currentPageIndex, pageSize, hdnUpdateItems.Value, hdnDelete.Value);
 
-        txtBulkUpdateGoToPage.Text = currrentPageIndex.ToString();
+        txtBulkUpdateGoToPage.Text = currentPageIndex.ToString();
 
-        UpdateStatusOfBulkUpdateDeductions(currrentPageIndex, row_count, pageSize);
+        UpdateStatusOfBulkUpdateDeductions(currentPageIndex, row_count, pageSize);
     }
 
     /// <summary>

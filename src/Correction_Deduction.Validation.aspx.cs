@@ -28,7 +28,7 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     protected void btnImportPopUp_Click(object sender, EventArgs e)
     {
-        string name = Server.MapPath("~");
+        string siteRoot = Server.MapPath("~");
         hlnkOpenErrors.Visible = false;
         hlnkMastersList.Visible = false;
         string ext = ".XLS";
@@ -39,12 +39,12 @@ public partial class Correction_Deduction : BasePage
         // since Substring(2) keeps the last two digits of 2024.
         string finYear = Common.ConvertToString(year) + '-' + Common.ConvertToString(year + 1).Substring(2);
         string destinationPath = string.Empty;
-        string errorFile = string.Empty;
+        string errorFolder = string.Empty;
         string fullFilePath = string.Empty;
 
         // Each folder level is created before the next one is appended, so the whole path exists
         // before SaveAs runs.
-        destinationPath = name + @"\UserFiles";
+        destinationPath = siteRoot + @"\UserFiles";
         CreateFolder(destinationPath);
         destinationPath = destinationPath + @"\" + finYear;
         CreateFolder(destinationPath);
@@ -75,7 +75,7 @@ public partial class Correction_Deduction : BasePage
         fullFilePath = destinationPath + "\\" + System.IO.Path.GetFileName(this.fileUpload.FileName);
         // The error report is written to this folder: the import gives GenerateErrorFile the
         // workbook's path, whose parent this folder is.
-        errorFile = destinationPath;
+        errorFolder = destinationPath;
 
         // An empty FileName means nothing was uploaded on this postback. The extension check and
         // save are then skipped, and only the File.Exists check below decides whether to import.
@@ -111,7 +111,7 @@ public partial class Correction_Deduction : BasePage
                 }
 
                 // Clears the .html and .xml files in the ExcelImport folder after a new save.
-                DeleteErrorFile(errorFile);
+                DeleteErrorFile(errorFolder);
 
             }
             else
@@ -149,7 +149,7 @@ public partial class Correction_Deduction : BasePage
                     break;
             }
 
-            Correction_Import_Excel(fullFilePath, System.IO.Path.GetFileName(this.fileUpload.FileName), errorFile);
+            Correction_Import_Excel(fullFilePath, System.IO.Path.GetFileName(this.fileUpload.FileName), errorFolder);
         }
         else
         {
@@ -228,7 +228,7 @@ public partial class Correction_Deduction : BasePage
         // Pass 1: rows are sorted by name and then PAN, so equal name+PAN pairs sit next to each
         // other. Each group's first row is the reference, and any later row in the group with a
         // different serial number is reported.
-        List<DeductionForm24> list = deductionForm24List.OrderBy(item => item.EmployeeName).ThenBy(abc => abc.PAN).ToList();
+        List<DeductionForm24> list = deductionForm24List.OrderBy(item => item.EmployeeName).ThenBy(item => item.PAN).ToList();
         int referenceRowIndex = list[0].RowNo;
         int referenceSerialNo = list[0].EmployeeSerialNO;
         string referenceEmployeeName = list[0].EmployeeName;
@@ -386,7 +386,7 @@ public partial class Correction_Deduction : BasePage
 
         const int ErrorRow = 3;
 
-        List<DeductionForm26> list = deductionForm26List.OrderBy(item => item.DeducteeName).ThenBy(abc => abc.PAN).ToList();
+        List<DeductionForm26> list = deductionForm26List.OrderBy(item => item.DeducteeName).ThenBy(item => item.PAN).ToList();
         int referenceRowIndex = list[0].RowNo;
         int referenceSerialNo = list[0].DeducteeSerialNo;
         string referenceDeducteeName = list[0].DeducteeName;
@@ -815,10 +815,10 @@ public partial class Correction_Deduction : BasePage
     /// Deletes only .html and .xml files in the folder. Each file's failure is swallowed, so one
     /// locked file does not stop the rest from being removed.
     /// </summary>
-    private void DeleteErrorFile(string errorFilePath)
+    private void DeleteErrorFile(string errorFolder)
     {
         string destinationPath = string.Empty;
-        destinationPath = errorFilePath;
+        destinationPath = errorFolder;
         if (Directory.Exists(destinationPath))
         {
             string[] files = Directory.GetFiles(destinationPath);
@@ -834,7 +834,7 @@ public partial class Correction_Deduction : BasePage
                             TempFile.IsReadOnly = false;
                         }
                         System.IO.File.Delete(file);
-                        UpdateErrorLink(errorFilePath);
+                        UpdateErrorLink(errorFolder);
                     }
                 }
                 catch { }
@@ -842,13 +842,13 @@ public partial class Correction_Deduction : BasePage
         }
     }
 
-    private void UpdateErrorLink(string errorFilePath)
+    private void UpdateErrorLink(string errorFolder)
     {
         int selectedBranchId = Convert.ToInt32(SessionHelper.Current.SelectedBranchID);
         int year = Common.ConvertToInt(SessionHelper.Current.FinYear);
 
         string finYear = Common.ConvertToString(year) + '-' + Common.ConvertToString(year + 1).Substring(2);
-        if (System.IO.File.Exists(errorFilePath + @"\Errors.xml"))
+        if (System.IO.File.Exists(errorFolder + @"\Errors.xml"))
         {
             hlnkOpenErrors.Visible = true;
             hlnkOpenErrors.Text = "View Error(s)";

@@ -151,10 +151,10 @@ public partial class Correction_Deduction : BasePage
             // delete.
             if (hdnExcludedItems.Value.Length > 0)
             {
-                List<int> deletedItemsList = GetIntList(hdnExcludedItems.Value);
+                List<int> excludedItemsList = GetIntList(hdnExcludedItems.Value);
                 foreach (int toBeAddedItem in selectedItemsList)
                 {
-                    index = deletedItemsList.FindIndex(delegate(int item) { return item == toBeAddedItem; });
+                    index = excludedItemsList.FindIndex(delegate(int item) { return item == toBeAddedItem; });
 
                     if (index != (int)CorrectionDeductionFinderResult.NotFound)
                     {
@@ -165,10 +165,10 @@ public partial class Correction_Deduction : BasePage
 
             if (hdnUnlinkedDedItems.Value.Length > 0)
             {
-                List<int> deletedItemsList = GetIntList(hdnUnlinkedDedItems.Value);
+                List<int> unlinkedItemsList = GetIntList(hdnUnlinkedDedItems.Value);
                 foreach (int toBeAddedItem in selectedItemsList)
                 {
-                    index = deletedItemsList.FindIndex(delegate(int item) { return item == toBeAddedItem; });
+                    index = unlinkedItemsList.FindIndex(delegate(int item) { return item == toBeAddedItem; });
 
                     if (index != (int)CorrectionDeductionFinderResult.NotFound)
                     {
@@ -271,10 +271,10 @@ public partial class Correction_Deduction : BasePage
             switch (((Label)(e.Item.FindControl("lblCorrType"))).Text)
             {
                 case "Update":
-                    hdnCorrStatus.Value = ((int)CorrectionStatus.Upate).ToString();
+                    hdnCorrStatus.Value = ((int)CorrectionStatus.Update).ToString();
                     break;
                 case "PAN Update":
-                    hdnCorrStatus.Value = ((int)CorrectionStatus.PanUpdate).ToString();
+                    hdnCorrStatus.Value = ((int)CorrectionStatus.PANUpdate).ToString();
                     break;
                 case "Delete":
                     hdnCorrStatus.Value = ((int)CorrectionStatus.Delete).ToString();
@@ -335,9 +335,9 @@ public partial class Correction_Deduction : BasePage
                 {
                     try
                     {
-                        // If the serial number label does not parse, index stays 0 and is checked
+                        // If the serial number label does not parse, serialNo stays 0 and is checked
                         // as "0".
-                        int index = 0; int.TryParse(((Label)(e.Item.FindControl("lblDedSlNo"))).Text, out index);
+                        int serialNo = 0; int.TryParse(((Label)(e.Item.FindControl("lblDedSlNo"))).Text, out serialNo);
                         // Joining two fields that may be empty can produce empty entries, for
                         // example ",4" splits into "" and "4". These never equal a parsed number,
                         // so they do no harm.
@@ -345,7 +345,7 @@ public partial class Correction_Deduction : BasePage
 
                         // Red marks records chosen for update or delete on this page but not yet
                         // saved. Green marks everything else.
-                        if (combinedItems.Contains(index.ToString()))
+                        if (combinedItems.Contains(serialNo.ToString()))
                         {
                             ((Label)(c)).ForeColor = System.Drawing.Color.Red;
                         }

@@ -83,7 +83,7 @@ namespace Tests
                     string[] links = null;
                     Site.Open(new Opening { Branch = b.Id }, p =>
                     {
-                        p.Call("Export_Excell_File", workbook, "Corr_Deduction_Form26_2023-24.xls", masters);
+                        p.Call("Export_Excel_File", workbook, "Corr_Deduction_Form26_2023-24.xls", masters);
                         links = new[] { p.Get<HyperLink>("hlnkOpenErrors").NavigateUrl, p.Get<HyperLink>("hlnkMastersList").NavigateUrl };
                     });
                     AssertSends(links[0], workbook, "Corr_Deduction_Form26_IncomeTax.xls");

@@ -92,9 +92,9 @@ namespace Tests
 
         internal static void Cleanup(TestBranch b)
         {
-            string year = Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString());
-            if (Directory.Exists(year))
-                Directory.Delete(year, true);
+            string branchFolder = Path.Combine(HttpRuntime.AppDomainAppPath, "UserFiles", "2023-24", b.Id.ToString());
+            if (Directory.Exists(branchFolder))
+                Directory.Delete(branchFolder, true);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The page's public calls that no page code calls: ToDataTable, ConvertToRecordset, GetDuductorTypeID, Close_File.</summary>
+    /// <summary>The page's public calls that no page code calls: ToDataTable, ConvertToRecordset, GetDeductorTypeID, Close_File.</summary>
     public class PublicCallsTests
     {
         public class Item
@@ -65,7 +65,7 @@ namespace Tests
                 {
                     Site.Open(new Opening { Branch = b.Id, Form = FormType.Form27, Quarter = Quarter.Quarter2 }, p =>
                     {
-                        Assert.Equal(3, p.GetDuductorTypeID());
+                        Assert.Equal(3, p.GetDeductorTypeID());
 
                         Assert.False(p.Close_File(file));
                         Assert.True(File.Exists(file));

@@ -233,7 +233,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         }
 
         /// <summary>One page (pages counted from 1) of the corrections list, by deduction serial number.</summary>
-        public List<eReturnDeductee> GetUpdatedDeductionDetails(int startRow, int pageSize, int branchId, int formType, int quarter,
+        public List<eReturnDeductee> GetUpdatedDeductionDetails(int pageIndex, int pageSize, int branchId, int formType, int quarter,
             string updateItems, string deleteItems, string excludedItems, string unlinkedDedItems,
             int deductionSerialNo, string name, int pan, string section, double amountFrom, double amountTo,
             DateTime paidDateFrom, DateTime paidDateTo, double taxDeductedFrom, double taxDeductedTo,
@@ -244,7 +244,7 @@ namespace Jalsano.TDS.BusinessLayer.Facade
                 deductionSerialNo, name, pan, section, amountFrom, amountTo, paidDateFrom, paidDateTo, taxDeductedFrom, taxDeductedTo,
                 taxDateFrom, taxDateTo, nonDeductionReason);
             parameters.Add(Db.Param("pageSize", pageSize));
-            parameters.Add(Db.Param("skip", Math.Max(startRow - 1, 0) * pageSize));
+            parameters.Add(Db.Param("skip", Math.Max(pageIndex - 1, 0) * pageSize));
             DataTable rows = Db.Query(sql + " ORDER BY r.deduction_serial_no LIMIT @pageSize OFFSET @skip", parameters.ToArray());
             return rows.Rows.Cast<DataRow>().Select(row => ToDeductee(row, branchId, formType, quarter)).ToList();
         }

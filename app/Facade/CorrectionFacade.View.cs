@@ -72,13 +72,13 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// One page of the filed deductions (of the regular data when showAllRecords) that match the section, the
         /// name and the challan serial no (-1 = all); each row's RecordCount is the number of all that match.
         /// </summary>
-        public List<eReturnDeductee> GetExistingDeductions(int startRow, int pageSize, int branchId, int formType, int quarter, int sectionId, string name, bool showAllRecords, int challanSerialNo)
+        public List<eReturnDeductee> GetExistingDeductions(int pageIndex, int pageSize, int branchId, int formType, int quarter, int sectionId, string name, bool showAllRecords, int challanSerialNo)
         {
             DataTable rows = Db.Query(
                 DeductionColumns + ", count(*) OVER () AS record_count"
                 + string.Format(DeductionsOf, showAllRecords ? "deduction" : "filed_deduction") + SectionAndName
                 + " AND (@challanSerialNo = -1 OR x.challan_serial_no = @challanSerialNo)" + OnePage,
-                Statement(branchId, formType, quarter, Db.Param("pageIndex", startRow), Db.Param("pageSize", pageSize),
+                Statement(branchId, formType, quarter, Db.Param("pageIndex", pageIndex), Db.Param("pageSize", pageSize),
                     Db.Param("sectionId", sectionId), Db.Param("name", name), Db.Param("challanSerialNo", challanSerialNo)));
             var deductions = new List<eReturnDeductee>();
             foreach (DataRow row in rows.Rows)

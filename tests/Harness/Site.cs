@@ -179,16 +179,16 @@ namespace Tests.Harness
             public string PathInfo = string.Empty;
             public byte[] Body;
             private readonly string path;
-            private readonly StringWriter body;
+            private readonly StringWriter output;
 
             public Worker(string page, string query) : this(page, query, new StringWriter())
             {
             }
 
-            private Worker(string page, string query, StringWriter body) : base(page, query, body)
+            private Worker(string page, string query, StringWriter output) : base(page, query, output)
             {
                 path = HttpRuntime.AppDomainAppVirtualPath.TrimEnd('/') + "/" + page;
-                this.body = body;
+                this.output = output;
             }
 
             public override string GetUriPath()
@@ -254,7 +254,7 @@ namespace Tests.Harness
 
             public override void EndOfRequest()
             {
-                Reply.Body = body.ToString();
+                Reply.Body = output.ToString();
                 Done.Set();
             }
         }
