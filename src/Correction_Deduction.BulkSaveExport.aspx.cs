@@ -36,7 +36,6 @@ public partial class Correction_Deduction : BasePage
         for (int i = 0; i < rptrUpdatedBulkDeductions.Items.Count; i++)
         {
             CheckBox chk = (CheckBox)rptrUpdatedBulkDeductions.Items[i].FindControl("chkDedsSelect");
-            Label lblType = (Label)rptrUpdatedBulkDeductions.Items[i].FindControl("lblCorrType");
             if (chk.Checked)
             {
                 Label lblDedSlNo = (Label)rptrUpdatedBulkDeductions.Items[i].FindControl("lblDedSlNo");
@@ -89,9 +88,7 @@ public partial class Correction_Deduction : BasePage
                 objDeduction.FormType = _formType;
                 objDeduction.EReturnID = -1;
                 objDeduction.Mode = "";
-                // This is a direct cast of the page's quarter value to the framework enum, so the
-                // two must share numeric values.
-                objDeduction.Quarter = (Jalsano.Framework.Quarter)_quarter;
+                objDeduction.Quarter = _quarter;
                 objDeduction.SectionID = Common.ConvertToInt(lblSectionId.Text);
                 objDeduction.PaymentMade = Common.ConvertToDouble(lblPayment.Text);
                 objDeduction.PaymentDate = Common.ConvertToDateTime(lblDate.Text);
@@ -202,20 +199,16 @@ public partial class Correction_Deduction : BasePage
             // Index 0 is the unselected entry, so an export needs a real correction type.
             if (ddlBlkUpdateType.SelectedIndex > 0)
             {
-                System.Diagnostics.Stopwatch stw = new Stopwatch();
-                stw.Start();
-
                 System.Data.DataTable dtExport = null;
 
                 string exportFilename = string.Empty,
                     sourceFolder = Server.MapPath("..") + @"\Templates",
                     siteRoot = Server.MapPath(@"~"),
                     strFolder = string.Empty;
-                int branchId = System.Convert.ToInt32(SessionHelper.Current.SelectedBranchID), FinancialYear = Common.ConvertToInt(SessionHelper.Current.FinYear);
+                int branchId = SessionHelper.Current.SelectedBranchID, FinancialYear = Common.ConvertToInt(SessionHelper.Current.FinYear);
                 // This gives the financial-year label, for example 2023 becomes "2023-24". It is
                 // used in both the folder path and the file name.
                 string forYear = Common.ConvertToString(FinancialYear) + "-" + Common.ConvertToString(FinancialYear + 1).Substring(2);
-                StringBuilder sbInit = new StringBuilder();
                 string initStr = string.Empty;
 
                 DataSet dSetExcelData = new DataSet();
@@ -223,41 +216,41 @@ public partial class Correction_Deduction : BasePage
                 // The path is built one level at a time, and each level is created before
                 // descending. Example:
                 // ~\UserFiles\2023-24\<branch>\Correction\Form26\Q2\ExcelExport.
-                strFolder = @"" + siteRoot;
-                strFolder = @"" + strFolder + @"\UserFiles";
+                strFolder = siteRoot;
+                strFolder = strFolder + @"\UserFiles";
                 CreateFolder(strFolder);
-                strFolder = @"" + strFolder + @"\" + forYear;
+                strFolder = strFolder + @"\" + forYear;
                 CreateFolder(strFolder);
-                strFolder = @"" + strFolder + @"\" + branchId;
+                strFolder = strFolder + @"\" + branchId;
                 CreateFolder(strFolder);
-                strFolder = @"" + strFolder + @"\Correction";
+                strFolder = strFolder + @"\Correction";
                 CreateFolder(strFolder);
                 if (_formType == FormType.Form24)
                 {
-                    strFolder = @"" + strFolder + @"\Form24";
+                    strFolder = strFolder + @"\Form24";
                     CreateFolder(strFolder);
                 }
                 else if (_formType == FormType.Form26)
                 {
-                    strFolder = @"" + strFolder + @"\Form26";
+                    strFolder = strFolder + @"\Form26";
                     CreateFolder(strFolder);
                 }
                 else
                 {
-                    strFolder = @"" + strFolder + @"\Form27";
+                    strFolder = strFolder + @"\Form27";
                     CreateFolder(strFolder);
                 }
-                strFolder = @"" + strFolder + @"\Q" + (int)_quarter;
+                strFolder = strFolder + @"\Q" + (int)_quarter;
                 CreateFolder(strFolder);
-                strFolder = @"" + strFolder + @"\ExcelExport";
+                strFolder = strFolder + @"\ExcelExport";
                 CreateFolder(strFolder);
 
-                string exportedFilepath = string.Empty, templateFilename = string.Empty, fileName = string.Empty, mastersFilepath = string.Empty, sheetName = string.Empty;
+                string exportedFilepath = string.Empty, templateFilename = string.Empty, fileName = string.Empty, mastersFilepath = string.Empty;
 
                 int Counter = 0, counter2 = 0;
                 List<Employee> lstEmployees = null;
                 DataTable dtEmployee = null, dtRemittance = null, dtCountry = null;
-                string dedcodeList = hdnUpdateItems.Value.ToString();
+                string dedcodeList = hdnUpdateItems.Value;
 
                 // Dropdown index 1 maps to 5, index 2 maps to 2, and every other index maps to 4.
                 // This value is passed to the export queries as the status filter.
@@ -307,8 +300,7 @@ public partial class Correction_Deduction : BasePage
                     exportedFilepath = strFolder + @"\" + exportFilename + "_" + ddlBlkUpdateType.SelectedItem.Text + ".xls";
                     mastersFilepath = strFolder + @"\Masters_List.txt";
                     // This is passed to WriteExcel as its init string, in the form "<name>,2,0;".
-                    sbInit.Append(exportFilename + ",2,0;");
-                    initStr = sbInit.ToString();
+                    initStr = exportFilename + ",2,0;";
 
                     dSetExcelData.Tables.Add(dtExport);
 
@@ -421,7 +413,7 @@ public partial class Correction_Deduction : BasePage
                         lstEmployees = new DeducteeFacade().GetEmployees(1, 100000, SessionHelper.Current.SelectedBranchID, string.Empty, string.Empty, false, string.Empty);
                         rowcountemp = lstEmployees.Count;
                     }
-                    taxSectionList = new DeductionFacade().GetTaxSections(Convert.ToInt32(SessionHelper.Current.SelectedBranchID), (int)_formType, (int)_quarter);
+                    taxSectionList = new DeductionFacade().GetTaxSections(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
                     // Only the first entry named "194I" is removed here. The check in the loop
                     // skips any further entries with that name.
                     int section194IIndex = taxSectionList.FindIndex(tax => tax.SectionName == "194I");
@@ -599,7 +591,7 @@ public partial class Correction_Deduction : BasePage
             using (ZipFile zip = new ZipFile())
             {
                 // The empty directory name puts the text file at the root of the archive.
-                zip.AddFile(mastersFilepath.ToString(), "");
+                zip.AddFile(mastersFilepath, "");
                 zip.Save(mastersFilepath.Replace(".txt", ".zip"));
             }
 

@@ -368,7 +368,7 @@ public partial class Correction_Deduction : BasePage
         }
         catch (Exception ex)
         {
-            WriteToFile("Exception : " + ex.Message.ToString());
+            WriteToFile("Exception : " + ex.Message);
             // The form is cleared, so no half-loaded record is left in it, and the failure is shown.
             editClicked = 0;
             ClearAllControls();
@@ -458,9 +458,7 @@ public partial class Correction_Deduction : BasePage
             ddlCorrectionType.Enabled = true;
             ddlCorrectionType.SelectedIndex = 0;
 
-            int rowCount = 0;
-            LoadExistingDeductions(1, 10, out rowCount);
-            recordsCount = rowCount;
+            LoadExistingDeductions(1, 10, out recordsCount);
 
             btnCreateAll.Visible = false;
             btnViewExistingAddAll.Visible = true;
@@ -567,18 +565,17 @@ public partial class Correction_Deduction : BasePage
         }
         hdnSelectedItems.Value = selectedItems;
 
-        string itemsToAdd = selectedItems;
-        if (itemsToAdd.Length > 0)
+        if (selectedItems.Length > 0)
         {
             if (chkShowExcludeDedDetails.Checked == true)
             {
                 // Added to the end without removing duplicates, so selecting the same rows twice
                 // puts their numbers in the list twice.
-                hdnExcludedItems.Value = hdnExcludedItems.Value.Length > 0 ? hdnExcludedItems.Value + "," + itemsToAdd : itemsToAdd;
+                hdnExcludedItems.Value = hdnExcludedItems.Value.Length > 0 ? hdnExcludedItems.Value + "," + selectedItems : selectedItems;
             }
             else if (chkShowUnlinkDedDetails.Checked == true)
             {
-                hdnUnlinkedDedItems.Value = hdnUnlinkedDedItems.Value.Length > 0 ? hdnUnlinkedDedItems.Value + "," + itemsToAdd : itemsToAdd;
+                hdnUnlinkedDedItems.Value = hdnUnlinkedDedItems.Value.Length > 0 ? hdnUnlinkedDedItems.Value + "," + selectedItems : selectedItems;
             }
             else
             {
@@ -588,10 +585,10 @@ public partial class Correction_Deduction : BasePage
                 {
                     case "2":
                         hdnUpdateItems.Value = string.Empty;
-                        hdnUpdateItems.Value = itemsToAdd;
+                        hdnUpdateItems.Value = selectedItems;
                         break;
                     case "4":
-                        hdnDelete.Value = hdnDelete.Value.Length > 0 ? hdnDelete.Value + "," + itemsToAdd : itemsToAdd;
+                        hdnDelete.Value = hdnDelete.Value.Length > 0 ? hdnDelete.Value + "," + selectedItems : selectedItems;
                         break;
                 }
             }

@@ -93,7 +93,7 @@ public partial class Correction_Deduction : BasePage
                 {
                     deductee.IncomeTaxRate = Common.ConvertToDouble(this.txtITRate.Text);
                     deductee.TaxDeductedRate = Common.ConvertToDouble(this.txtTaxRate.Text);
-                    deductee.BookEntry = Common.ConvertToBoolean(this.chkBookEntry.Checked);
+                    deductee.BookEntry = this.chkBookEntry.Checked;
                 }
                 deductee.SeniorCitizen = Convert.ToInt32(hdnSeniorCitizen.Value);
                 deductee.Gender = Convert.ToInt32(hdnGender.Value);
@@ -119,8 +119,8 @@ public partial class Correction_Deduction : BasePage
                     // on.
                     if (Convert.ToInt32(SessionHelper.Current.FinYear) >= 2017)
                     {
-                        deductee.Remarks1 = this.ddlDedNonRes.SelectedValue.ToString();
-                        deductee.Remarks3 = this.ddlDedPerEstaIndia.SelectedValue.ToString();
+                        deductee.Remarks1 = this.ddlDedNonRes.SelectedValue;
+                        deductee.Remarks3 = this.ddlDedPerEstaIndia.SelectedValue;
                     }
                 }
 
@@ -418,7 +418,7 @@ public partial class Correction_Deduction : BasePage
         string keyDisp = disp.GetRandomKey();
         // isUpdated carries "1" after any save or removal so the status page knows to refresh its
         // data.
-        Response.Redirect("~/Correction/Status.aspx?Form=" + Encrypt_Query_String_Others(_formType.ToString(), keyDisp, true) + "&Quarter=" + Encrypt_Query_String_Others(_quarter.ToString(), keyDisp, true) + "&filedDate=" + Encrypt_Query_String_Others(this.filedDate, keyDisp, true) + "&isUpdated=" + Encrypt_Query_String_Others(hdnisUpdated.Value.ToString(), keyDisp, true));
+        Response.Redirect("~/Correction/Status.aspx?Form=" + Encrypt_Query_String_Others(_formType.ToString(), keyDisp, true) + "&Quarter=" + Encrypt_Query_String_Others(_quarter.ToString(), keyDisp, true) + "&filedDate=" + Encrypt_Query_String_Others(this.filedDate, keyDisp, true) + "&isUpdated=" + Encrypt_Query_String_Others(hdnisUpdated.Value, keyDisp, true));
     }
     #endregion
 
@@ -592,11 +592,10 @@ public partial class Correction_Deduction : BasePage
             hdnUpdatedDedsPageIndex.Value = "1";
         
         int recordCount = 0;
-        LoadExistingDeductions(1, int.Parse("10"), out recordCount);
-        int totalRowCount = recordCount;
+        LoadExistingDeductions(1, 10, out recordCount);
         // The existing-entries pager is driven by the record count that LoadExistingDeductions
         // returns.
-        UpdateStatus(Common.ConvertToInt(hdnViewExistingPageIndex.Value), totalRowCount, Common.ConvertToInt(hdnViewExistingPageSize.Value));
+        UpdateStatus(Common.ConvertToInt(hdnViewExistingPageIndex.Value), recordCount, Common.ConvertToInt(hdnViewExistingPageSize.Value));
         ShowSelectionControls(true);
         ddlCorrectionType.Enabled = true;
     }

@@ -642,9 +642,7 @@ public partial class Correction_Deduction : BasePage
         bool blnflg = true;
         try
         {
-            DateTime dt = new DateTime();
-
-            dt = DateTime.Parse(strtemp);
+            DateTime.Parse(strtemp);
         }
         catch
         {
@@ -660,8 +658,6 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     private bool fnCheckNumberInExcel(string strTemp)
     {
-        bool blnFlg = true;
-
         double number;
         bool isNumeric = double.TryParse(strTemp, out number);
         if (isNumeric == false || number < 0)
@@ -669,7 +665,7 @@ public partial class Correction_Deduction : BasePage
             return false;
         }
 
-        return blnFlg;
+        return true;
     }
 
     /// <summary>
@@ -740,8 +736,6 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     private bool CheckNameFormat(string strName)
     {
-        int length = strName.Length;
-
         if (strName.Contains('(') && strName.Contains(')'))
         {
             // From the last "(" to the end, for example "(123)". The loop stops before the last

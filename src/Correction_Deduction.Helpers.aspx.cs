@@ -770,8 +770,7 @@ public partial class Correction_Deduction : BasePage
 
     private int GetUpdatedBulkUpdatedDeductionsCount(string updatedItems, string deleteItems)
     {
-        int rowsCount = new CorrectionFacade().GetUpdatedDeductionDetailsBulkUpdateCount(SessionHelper.Current.SelectedBranchID, Convert.ToInt32(this._formType), Convert.ToInt32(this._quarter), updatedItems, deleteItems);
-        return rowsCount;
+        return new CorrectionFacade().GetUpdatedDeductionDetailsBulkUpdateCount(SessionHelper.Current.SelectedBranchID, Convert.ToInt32(this._formType), Convert.ToInt32(this._quarter), updatedItems, deleteItems);
     }
 
     #endregion

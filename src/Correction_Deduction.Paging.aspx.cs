@@ -210,12 +210,10 @@ public partial class Correction_Deduction : BasePage
         int branchId = SessionHelper.Current.SelectedBranchID;
         int formType = Convert.ToInt16(_formType);
         int quarter = Convert.ToInt16(_quarter);        
-        List<eReturnBatchHeader> details = new List<eReturnBatchHeader>();
-        details = new CorrectionFacade().GetCorrDeductorDetails(branchId, formType, quarter);
+        List<eReturnBatchHeader> details = new CorrectionFacade().GetCorrDeductorDetails(branchId, formType, quarter);
         // Only the first batch header is read. An empty list from the facade makes this indexer
         // throw, so at least one header must exist for the branch, form type and quarter.
-        int deductorTypeID = details[0].DeductorTypeID;
-        return deductorTypeID;       
+        return details[0].DeductorTypeID;
     }
 
     /// <summary>
@@ -468,7 +466,7 @@ public partial class Correction_Deduction : BasePage
 
         // The page size is kept in the hidden field so that the other navigation handlers read the
         // same size on later postbacks.
-        hdnViewExistingPageSize.Value = Convert.ToString(cmbViewExistingGoTo.Text);
+        hdnViewExistingPageSize.Value = cmbViewExistingGoTo.Text;
         int pageSize = Convert.ToInt32(hdnViewExistingPageSize.Value);
         int row_count = totalDedRowCount;
         // This is the ceiling page count under the new size. For example, 25 rows at size 20 give
@@ -583,8 +581,7 @@ public partial class Correction_Deduction : BasePage
         GetSelectedRecords();
 
         int pageSize = Convert.ToInt32(hdnViewExistingPageSize.Value);
-        // The starting value of 5 is never used, because TryParse always assigns the out variable.
-        int newPageIndex = 5;
+        int newPageIndex;
         // Text that is not a number, or a page below 1, is replaced with the page currently shown,
         // and nothing is reloaded.
         if (!int.TryParse(txtViewExistingGoToPage.Text, out newPageIndex))
@@ -791,7 +788,7 @@ public partial class Correction_Deduction : BasePage
         if (!int.TryParse(txtUpdatedDedsGoToPage.Text, out currentPageIndex))
             return;
 
-        hdnUpdatedDedsPageSize.Value = Convert.ToString(ddlUpdatedDedsGoTo.Text);
+        hdnUpdatedDedsPageSize.Value = ddlUpdatedDedsGoTo.Text;
         int pageSize = Convert.ToInt32(hdnUpdatedDedsPageSize.Value);
         // The count for this tab comes from GetDeductionsCount and not from totalDedRowCount.
         int row_count = GetDeductionsCount();
@@ -848,8 +845,7 @@ public partial class Correction_Deduction : BasePage
     protected void txtUpdatedDedsGoToPage_TextChanged(object sender, EventArgs e)
     {
         int pageSize = Convert.ToInt32(hdnUpdatedDedsPageSize.Value);
-        // The starting value of 5 is never used, because TryParse always assigns the out variable.
-        int newPageIndex = 5;
+        int newPageIndex;
         if (!int.TryParse(txtUpdatedDedsGoToPage.Text, out newPageIndex))
         {
             txtUpdatedDedsGoToPage.Text = hdnUpdatedDedsPageIndex.Value;
@@ -1004,7 +1000,7 @@ public partial class Correction_Deduction : BasePage
         if (!int.TryParse(txtBulkUpdateGoToPage.Text, out currentPageIndex))
             return;
 
-        hdnBulkUpdatePageSize.Value = Convert.ToString(cmbBulkUpdateGoTo.Text);
+        hdnBulkUpdatePageSize.Value = cmbBulkUpdateGoTo.Text;
         int pageSize = Convert.ToInt32(hdnBulkUpdatePageSize.Value);
         // The row count depends on the same hidden update and delete lists that are passed to the
         // loader, so the count and the grid stay consistent.
@@ -1064,8 +1060,7 @@ public partial class Correction_Deduction : BasePage
         GetSelectedRecords();
 
         int pageSize = Convert.ToInt32(hdnBulkUpdatePageSize.Value);
-        // The starting value of 5 is never used, because TryParse always assigns the out variable.
-        int newPageIndex = 5;
+        int newPageIndex;
         if (!int.TryParse(txtBulkUpdateGoToPage.Text, out newPageIndex))
         {
             txtBulkUpdateGoToPage.Text = hdnBulkUpdatePageIndex.Value;

@@ -44,8 +44,6 @@ public partial class Correction_Deduction : BasePage
 
         protected void btnSearch_Click(object sender, EventArgs e)
         {
-            int intTotalRecordsCount = 0;
-
             editClicked = 0;
 
             // The updated rows are loaded before the count is taken and the status is updated, and
@@ -53,7 +51,7 @@ public partial class Correction_Deduction : BasePage
             // the count would match a different filter.
             LoadUpdatedDeductions(1, 10, hdnUpdateItems.Value, hdnDelete.Value, hdnExcludedItems.Value, hdnUnlinkedDedItems.Value);
 
-            intTotalRecordsCount = GetDeductionsCount();
+            int intTotalRecordsCount = GetDeductionsCount();
 
             // Starts at page 1 with a page size of 10, matching the load call above.
             UpdateStatusOfUpdatedDeds(1, intTotalRecordsCount, 10);

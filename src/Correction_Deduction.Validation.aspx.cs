@@ -32,7 +32,7 @@ public partial class Correction_Deduction : BasePage
         hlnkOpenErrors.Visible = false;
         hlnkMastersList.Visible = false;
         string ext = ".XLS";
-        int branchId = Convert.ToInt32(SessionHelper.Current.SelectedBranchID);
+        int branchId = SessionHelper.Current.SelectedBranchID;
 
         int year = Common.ConvertToInt(SessionHelper.Current.FinYear);
         // Builds the financial year label from the session year. For 2023 this gives "2023-24",
@@ -495,8 +495,7 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     public bool ValidateDelimiter(string value)
     {
-        int index1 = value.IndexOf('^');
-        return (index1 == -1);
+        return value.IndexOf('^') == -1;
     }
 
     /// <summary>
@@ -752,11 +751,9 @@ public partial class Correction_Deduction : BasePage
     /// folder, and turns it into ErrorList.html with the ErrorList.xsl template. Column removal
     /// throws if the dataset has no tables or lacks those columns.
     /// </summary>
-    private void GenerateErrorFile(DataSet dataSet, string destinationPath)
+    private void GenerateErrorFile(DataSet dataSet, string workbookPath)
     {
-        DirectoryInfo masterDirectory = Directory.GetParent(destinationPath);
-        string fullName = masterDirectory.FullName;
-        string path2 = fullName;
+        string errorFolder = Directory.GetParent(workbookPath).FullName;
 
         dataSet.DataSetName = "DocumentElement";
         if (dataSet.Tables.Count == 1)
@@ -776,16 +773,16 @@ public partial class Correction_Deduction : BasePage
             dataSet.Tables[1].Columns.Remove("ColumnID");
         }
 
-        dataSet.WriteXml(path2 + @"\Errors.xml");
+        dataSet.WriteXml(errorFolder + @"\Errors.xml");
 
         string templatePath = Server.MapPath(@"..") + @"\Templates\ErrorList.xsl";
-        if (System.IO.File.Exists(templatePath) && System.IO.File.Exists(path2 + @"\Errors.xml"))
+        if (System.IO.File.Exists(templatePath) && System.IO.File.Exists(errorFolder + @"\Errors.xml"))
         {
             // XmlWriter.Create makes the html file before the Exists check below, so that check
             // passes once the writer is open.
-            using (var writer = System.Xml.XmlWriter.Create(path2 + @"\ErrorList.html"))
+            using (var writer = System.Xml.XmlWriter.Create(errorFolder + @"\ErrorList.html"))
             {
-                if (System.IO.File.Exists(path2 + @"//ErrorList.html"))
+                if (System.IO.File.Exists(errorFolder + @"//ErrorList.html"))
                 {
 
                     XslCompiledTransform xslCompiler = new XslCompiledTransform();
@@ -794,7 +791,7 @@ public partial class Correction_Deduction : BasePage
 
                     xslCompiler.Load(templatePath, scriptEnabled, null);
 
-                    System.Xml.XPath.XPathDocument xPathDoc = new System.Xml.XPath.XPathDocument(path2 + @"\Errors.xml");
+                    System.Xml.XPath.XPathDocument xPathDoc = new System.Xml.XPath.XPathDocument(errorFolder + @"\Errors.xml");
                     xslCompiler.Transform(xPathDoc, writer);
                 }
             }
@@ -817,11 +814,9 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     private void DeleteErrorFile(string errorFolder)
     {
-        string destinationPath = string.Empty;
-        destinationPath = errorFolder;
-        if (Directory.Exists(destinationPath))
+        if (Directory.Exists(errorFolder))
         {
-            string[] files = Directory.GetFiles(destinationPath);
+            string[] files = Directory.GetFiles(errorFolder);
             foreach (string file in files)
             {
                 try
@@ -844,7 +839,7 @@ public partial class Correction_Deduction : BasePage
 
     private void UpdateErrorLink(string errorFolder)
     {
-        int selectedBranchId = Convert.ToInt32(SessionHelper.Current.SelectedBranchID);
+        int selectedBranchId = SessionHelper.Current.SelectedBranchID;
         int year = Common.ConvertToInt(SessionHelper.Current.FinYear);
 
         string finYear = Common.ConvertToString(year) + '-' + Common.ConvertToString(year + 1).Substring(2);
@@ -887,9 +882,7 @@ public partial class Correction_Deduction : BasePage
             chkShowExcludeDedDetails.Enabled = true;
             ddlCorrectionType.Enabled = true;
             ddlCorrectionType.SelectedIndex = 0;
-            int totalCountDeds;
-            LoadExistingDeductions(1, 10, out totalCountDeds);
-            totalCount = totalCountDeds;
+            LoadExistingDeductions(1, 10, out totalCount);
         }
 
 
@@ -912,8 +905,7 @@ public partial class Correction_Deduction : BasePage
     #region UI Controls Loading Methods
     private void LoadSection()
     {
-        List<TaxSections> ds = new List<TaxSections>();
-        ds = new DeductionFacade().GetTaxSections(Convert.ToInt32(SessionHelper.Current.SelectedBranchID), (int)this._formType, (int)this._quarter);
+        List<TaxSections> ds = new DeductionFacade().GetTaxSections(SessionHelper.Current.SelectedBranchID, (int)this._formType, (int)this._quarter);
         // For Form 24Q with 92A/92B allowed, sections with no short description show TaxName
         // instead of SectionName.
         if (hdnAllow92A92B.Value == "1" && this._formType == FormType.Form24Q)

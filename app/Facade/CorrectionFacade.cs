@@ -30,13 +30,12 @@ namespace Jalsano.TDS.BusinessLayer.Facade
         /// <summary>True when the statement was filed (it has a batch header) with no deduction in it.</summary>
         public bool IsNilReturn(int branchId, int formType, int quarter)
         {
-            object nil = Db.Scalar(
+            return (bool)Db.Scalar(
                 @"SELECT EXISTS (SELECT 1 FROM batch_header
                                   WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter)
                      AND NOT EXISTS (SELECT 1 FROM filed_deduction
                                       WHERE branch_id = @branchId AND form_id = @formId AND quarter = @quarter)",
                 Statement(branchId, formType, quarter));
-            return (bool)nil;
         }
 
         /// <summary>The batch headers of the statement: the regular one and its corrections, oldest first.</summary>
