@@ -154,7 +154,7 @@ public partial class Correction_Deduction : BasePage
         {
             BasePage.ShowAlertMessage("Record saved successfully.");
             RemoveSelectedItemsForBulk();
-            mvDeduction.ActiveViewIndex = 0;
+            mvDeduction.ActiveViewIndex = (int)CorrectionDeductionSteps.ViewTable;
 
             int count = GetDeductionsCount();
             UpdateStatusOfUpdatedDeds(Common.ConvertToInt(hdnUpdatedDedsPageIndex.Value), count, Common.ConvertToInt(hdnUpdatedDedsPageSize.Value));
@@ -175,7 +175,7 @@ public partial class Correction_Deduction : BasePage
         SecureRandom objSecureRandom = new SecureRandom();
         string sEncryptKey = objSecureRandom.GetRandomKey();
 
-       mvDeduction.ActiveViewIndex = 0;
+       mvDeduction.ActiveViewIndex = (int)CorrectionDeductionSteps.ViewTable;
         navPanel.Visible = false;
         tblPagination.Visible = false;
         // All four query values are encrypted with the same key generated for this request. The
@@ -252,9 +252,9 @@ public partial class Correction_Deduction : BasePage
                 DataTable dtEmployee = null, dtRemittance = null, dtCountry = null;
                 string dedcodeList = hdnUpdateItems.Value;
 
-                // Dropdown index 1 maps to 5, index 2 maps to 2, and every other index maps to 4.
-                // This value is passed to the export queries as the status filter.
-                int correctionStatus = ddlBlkUpdateType.SelectedIndex == 1 ? (int)5 : ddlBlkUpdateType.SelectedIndex == 2 ? (int)2 : (int)4;
+                // Dropdown index 1 maps to Add, index 2 maps to Update, and every other index maps to
+                // Delete. This value is passed to the export queries as the correction status.
+                int correctionStatus = ddlBlkUpdateType.SelectedIndex == 1 ? (int)CorrectionStatus.Add : ddlBlkUpdateType.SelectedIndex == 2 ? (int)CorrectionStatus.Update : (int)CorrectionStatus.Delete;
 
                 switch (_formType)
                 {

@@ -33,19 +33,19 @@ public partial class Correction_Deduction : BasePage
                 switch (((Label)e.Item.FindControl("lblCorrType")).Text)
                 {
                     case "Update":
-                        hdnCorrStatus.Value = "2";
+                        hdnCorrStatus.Value = ((int)CorrectionStatus.Update).ToString();
                         break;
                     case "PAN Update":
-                        hdnCorrStatus.Value = "3";
+                        hdnCorrStatus.Value = ((int)CorrectionStatus.PANUpdate).ToString();
                         break;
                     case "Delete":
-                        hdnCorrStatus.Value = "4";
+                        hdnCorrStatus.Value = ((int)CorrectionStatus.Delete).ToString();
                         break;
                     case "Add":
-                        hdnCorrStatus.Value = "5";
+                        hdnCorrStatus.Value = ((int)CorrectionStatus.Add).ToString();
                         break;
                     case "Existing":
-                        hdnCorrStatus.Value = "7";
+                        hdnCorrStatus.Value = ((int)CorrectionStatus.Existing).ToString();
                         break;
                 }
 
@@ -64,7 +64,7 @@ public partial class Correction_Deduction : BasePage
                     hdnIsExcludedDed.Value = (excludedItems.Contains(Common.ConvertToInt(e.CommandArgument.ToString())) ? "1" : "0");
                     // Only "Add" rows (status 5) can be unlinked deductions; every other
                     // correction type clears the flag.
-                    if (hdnCorrStatus.Value == "5")
+                    if (hdnCorrStatus.Value == ((int)CorrectionStatus.Add).ToString())
                         hdnIsUnlinkedDed.Value = (unlinkedDedItems.Contains(Common.ConvertToInt(e.CommandArgument.ToString())) ? "1" : "0");
                     else
                         hdnIsUnlinkedDed.Value = "0";
@@ -283,7 +283,7 @@ public partial class Correction_Deduction : BasePage
                             // The stored indicator is text; only "True" exactly chooses the first
                             // entry, and every other value, including "true", chooses the second.
                             ddlGrossingUpIndicator.SelectedIndex = (currentRecord.GrossingUpIndicator == "True" ? 0 : 1);
-                            ddlGrossingUpIndicator.Enabled = (this.hdnCorrStatus.Value != "4");
+                            ddlGrossingUpIndicator.Enabled = (this.hdnCorrStatus.Value != ((int)CorrectionStatus.Delete).ToString());
                             WriteToFile("Step 26 - 2");
                             // A space in TDSRateasPer means no rate type was recorded, so the
                             // first rate-type entry is selected rather than searching for a blank
@@ -309,7 +309,7 @@ public partial class Correction_Deduction : BasePage
                         if (hdnChallanSlNo.Value != "-1" && hdnChallanSlNo.Value != "0")
                         {
                             ddlSection.Enabled = true;
-                            txtChallanID.Enabled = ((hdnCorrStatus.Value == "5" || hdnCorrStatus.Value == "7") ? true : false);
+                            txtChallanID.Enabled = ((hdnCorrStatus.Value == ((int)CorrectionStatus.Add).ToString() || hdnCorrStatus.Value == ((int)CorrectionStatus.Existing).ToString()) ? true : false);
                         }
                         else
                         {
@@ -319,7 +319,7 @@ public partial class Correction_Deduction : BasePage
                         WriteToFile("Step 28");
                         // Delete corrections (4) open with every input disabled, so the record is
                         // shown for reading only.
-                        if (hdnCorrStatus.Value == "4")
+                        if (hdnCorrStatus.Value == ((int)CorrectionStatus.Delete).ToString())
                         {
                             WriteToFile("Step 28 - 1");
                             EnableDisableControls(false);
@@ -490,7 +490,7 @@ public partial class Correction_Deduction : BasePage
     {
         if (rptrExistingDeductions.Items.Count > 0)
         {
-            mvDeduction.ActiveViewIndex = 0;
+            mvDeduction.ActiveViewIndex = (int)CorrectionDeductionSteps.ViewTable;
             if (chkShowExcludeDedDetails.Checked == true)
             {
                 // The excluded serial numbers go to the facade as the comma list kept in
@@ -538,7 +538,7 @@ public partial class Correction_Deduction : BasePage
                        select new DeductionSerialKey<int>(ded.Field<int>("DEDUCTIONSERIALNO"))).Distinct().ToList();
 
         //convert HiddenField UpdateItem to List-K<int>
-        if (this.ddlCorrectionType.SelectedItem.Value == "2" && this.hdnUpdateItems.Value.Length > 0)
+        if (this.ddlCorrectionType.SelectedItem.Value == ((int)CorrectionStatus.Update).ToString() && this.hdnUpdateItems.Value.Length > 0)
         {
             var updateHddn = this.hdnUpdateItems.Value.Split(',').ToList();
             var updateList = (from i in updateHddn select new DeductionSerialKey<int>(Common.ConvertToInt(i))).Distinct().ToList();

@@ -261,8 +261,7 @@ public partial class Correction_Deduction : BasePage
         table.Columns.Remove("ChallanSerialNoExport");
         switch (formID)
         {
-            // Form 24Q
-            case 1:
+            case (int)FormType.Form24:
                 table.Columns.Remove("CustID");
                 table.Columns.Remove("DeductionID");
                 table.Columns.Remove("StateName");
@@ -348,8 +347,7 @@ public partial class Correction_Deduction : BasePage
                 
                 break;
 
-            // Form 26Q
-            case 2:
+            case (int)FormType.Form26:
                 table.Columns.Remove("DeductionID");
                 table.Columns.Remove("FinancialYear");
                 table.Columns.Remove("CorrectionStatus");
@@ -465,8 +463,7 @@ public partial class Correction_Deduction : BasePage
 
                 break;
 
-            // Form 27Q
-            case 3:
+            case (int)FormType.Form27:
                 table.Columns.Remove("CustID");
 
                 table.Columns.Remove("DeducteeSerialNo");
@@ -829,25 +826,23 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     private string FnDteQuarterEnd()
     {
-        int strQuarter = Convert.ToInt16(_quarter);
-
         string strReturn = "";
 
-        switch (strQuarter)
+        switch (_quarter)
         {
-            case (1):
+            case Quarter.Quarter1:
                 strReturn = "30/06/" + Common.ConvertToInt(SessionHelper.Current.FinYear);
                 break;
 
-            case (2):
+            case Quarter.Quarter2:
                 strReturn = "30/09/" + Common.ConvertToInt(SessionHelper.Current.FinYear);
                 break;
 
-            case (3):
+            case Quarter.Quarter3:
                 strReturn = "31/12/" + Common.ConvertToInt(SessionHelper.Current.FinYear);
                 break;
 
-            case (4):
+            case Quarter.Quarter4:
                 strReturn = "31/03/" + (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1);
                 break;
 
@@ -864,25 +859,23 @@ public partial class Correction_Deduction : BasePage
     /// </summary>
     private string FnDteQuarterStart()
     {
-        int strQuarter = Convert.ToInt16(_quarter);
-
         string strReturn = "";
 
-        switch (strQuarter)
+        switch (_quarter)
         {
-            case (1):
+            case Quarter.Quarter1:
                 strReturn = "01/04/" + Common.ConvertToInt(SessionHelper.Current.FinYear);
                 break;
 
-            case (2):
+            case Quarter.Quarter2:
                 strReturn = "01/07/" + Common.ConvertToInt(SessionHelper.Current.FinYear);
                 break;
 
-            case (3):
+            case Quarter.Quarter3:
                 strReturn = "01/10/" + Common.ConvertToInt(SessionHelper.Current.FinYear);
                 break;
 
-            case (4):
+            case Quarter.Quarter4:
                 strReturn = "01/01/" + (Common.ConvertToInt(SessionHelper.Current.FinYear) + 1);
                 break;
 

@@ -101,10 +101,10 @@ public partial class Correction_Deduction : BasePage
                 strColName = "CHASLNO";
                 break;
             case 21:
-                // Columns 21 to 29 carry data fields only when the form type is 3. For any other
+                // Columns 21 to 29 carry data fields only when the form type is Form27. For any other
                 // form type the same indexes give an empty name, so the column positions up to 20
                 // are shared by all form types.
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "TDSRATEASPER";
                 }
@@ -114,7 +114,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 22:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "ACKNO";
                 }
@@ -124,7 +124,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 23:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "REMITTANCE";
                 }
@@ -134,7 +134,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 24:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "COUNTRY";
                 }
@@ -144,7 +144,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 25:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "ISGROSSINGUP";
                 }
@@ -154,7 +154,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 26:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "EMAILDED";
                 }
@@ -164,7 +164,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 27:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "CONTACTNODED";
                 }
@@ -174,7 +174,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 28:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "ADDRESSDED";
                 }
@@ -184,7 +184,7 @@ public partial class Correction_Deduction : BasePage
                 }
                 break;
             case 29:
-                if (intFormType == 3)
+                if (intFormType == (int)FormType.Form27)
                 {
                     strColName = "IDENTNUMDED";
                 }

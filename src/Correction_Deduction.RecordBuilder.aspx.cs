@@ -92,7 +92,7 @@ public partial class Correction_Deduction : BasePage
                 grossingup = ded.Field<bool?>("GROSSINGUP"),
                 mode = "",
                 auditstatus = 0,
-                updateindicator = Context.Correction_Type.ToUpper() == "UPDATE" ? 2 : 5,
+                updateindicator = Context.Correction_Type.ToUpper() == "UPDATE" ? (int)CorrectionStatus.Update : (int)CorrectionStatus.Add,
 
                 certificatenumber = nullableField,
 

@@ -129,21 +129,21 @@ public partial class Correction_Deduction : BasePage
             // in the hdnFinYear calendar year. Quarter 4 is January–March of the next year: for
             // 2023 that is 1 Jan 2024 to 31 Mar 2024. Any other value leaves the previous dates in
             // place.
-            switch (Convert.ToInt32(_quarter))
+            switch (_quarter)
             {
-                case 1:
+                case Quarter.Quarter1:
                     startDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value), 4, 1);
                     EndDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value), 6, 30);
                     break;
-                case 2:
+                case Quarter.Quarter2:
                     startDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value), 7, 1);
                     EndDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value), 9, 30);
                     break;
-                case 3:
+                case Quarter.Quarter3:
                     startDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value), 10, 1);
                     EndDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value), 12, 31);
                     break;
-                case 4:
+                case Quarter.Quarter4:
                     startDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value) + 1, 1, 1);
                     EndDateOfQuarter = new DateTime(Common.ConvertToInt(hdnFinYear.Value) + 1, 3, 31);
                     break;

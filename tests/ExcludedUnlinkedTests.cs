@@ -41,7 +41,7 @@ namespace Tests
                     // Added after the filed serial numbers; no longer excluded, so a second save of it fails.
                     var added = Db.Query("SELECT deduction_serial_no, correction_status, deductee_name FROM correction_deduction WHERE branch_id = @p0 AND deduction_id = @p1", b.Id, fourth);
                     Assert.Equal(new object[] { 3, (short)CorrectionStatus.Add, "Kumar and Sons" }, added.Rows[0].ItemArray);
-                    Assert.Equal(1, new Jalsano.TDS.BusinessLayer.Facade.CorrectionFacade().GetExcludedDeductionDetailsCount(b.Id, 2, 1, -1, ""));
+                    Assert.Equal(1, new Jalsano.TDS.BusinessLayer.Facade.CorrectionFacade().GetExcludedDeductionDetailsCount(b.Id, (int)FormType.Form26, (int)Quarter.Quarter1, -1, ""));
 
                     p.Get<MultiView>("mvDeduction").ActiveViewIndex = 1;
                     p.Hidden("hdnExcludedItems", "2,4");
