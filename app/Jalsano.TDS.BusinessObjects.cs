@@ -86,7 +86,7 @@ namespace Jalsano.TDS.BusinessObjects
     /// <summary>
     /// A row of the Details sheet of an imported correction workbook: RowNo the 0-based index of the data row (sheet
     /// row RowNo + 3), the other properties under the names and types that CorrectionRecordBuilder.BuildDeductionRecord
-    /// reads from the row's DataRow (ToDataTable makes one column a property), whatever the form. The workbook has no
+    /// reads from the row's DataRow (ToDataTable makes each property a column), whatever the form. The workbook has no
     /// MATCHEDID: it stays null.
     /// </summary>
     public class DeductionImportRow

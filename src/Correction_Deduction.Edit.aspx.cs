@@ -304,8 +304,9 @@ public partial class Correction_Deduction : BasePage
                         // hdnIsNilChallan carries that flag to the page as "Y" or "N".
                         hdnIsNilChallan.Value = System.Convert.ToString(currentRecord.ChallanTotal).FormatString() == string.Empty ? "Y" : "N";
                         WriteToFile("Step 27 - 1");
-                        // -1 and 0 both mean no linked challan. The challan number can then be
-                        // typed only for Add (5) or Existing (7) corrections.
+                        // -1 and 0 both mean no linked challan, and the challan number cannot be
+                        // typed. With a linked challan it can be typed only for Add (5) or
+                        // Existing (7) corrections.
                         if (hdnChallanSlNo.Value != "-1" && hdnChallanSlNo.Value != "0")
                         {
                             ddlSection.Enabled = true;
@@ -537,7 +538,7 @@ public partial class Correction_Deduction : BasePage
         var current = (from ded in dtDeds.AsEnumerable()
                        select new DeductionSerialKey<int>(ded.Field<int>("DEDUCTIONSERIALNO"))).Distinct().ToList();
 
-        //convert HiddenField UpdateItem to List-K<int>
+        //convert hdnUpdateItems to a list of DeductionSerialKey<int>
         if (this.ddlCorrectionType.SelectedItem.Value == ((int)CorrectionStatus.Update).ToString() && this.hdnUpdateItems.Value.Length > 0)
         {
             var updateHddn = this.hdnUpdateItems.Value.Split(',').ToList();

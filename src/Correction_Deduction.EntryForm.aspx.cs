@@ -33,7 +33,7 @@ public partial class Correction_Deduction : BasePage
                 List<eReturnBatchHeader> batchHeader = new CorrectionFacade().GetCorrDeductorDetails(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
                 WriteToFile("Step 3 : After CorrectionFacade().GetCorrDeductorDetails(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter)");
                 // The category comes from the header row with the highest CorrectionStatus. If the
-                // list is empty, Max throws InvalidOperationException, which the catch below shows
+                // list is empty, First throws InvalidOperationException, which the catch below shows
                 // as an alert.
                 string category = batchHeader.Where(item => item.CorrectionStatus == batchHeader.Max(item1 => item1.CorrectionStatus)).First().CategoryCode;
                 WriteToFile("Step 4");

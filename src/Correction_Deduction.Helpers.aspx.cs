@@ -551,7 +551,7 @@ public partial class Correction_Deduction : BasePage
             }
     }
 
-    #region "ViewExisitng"
+    #region "ViewExisting"
 
 
     /// <summary>

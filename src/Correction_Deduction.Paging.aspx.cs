@@ -31,8 +31,7 @@ public partial class Correction_Deduction : BasePage
     /// <returns>Returns the name of the column.</returns>
     private string fnGrdBulkDedGetColName(int intColIndex)
     {
-        // Every branch converts _formType with Convert.ToInt16, so a non-numeric or out-of-range
-        // value throws before any column is matched.
+        // The form type decides whether columns 21 to 29 carry data fields (Form27 only).
         int intFormType = Convert.ToInt16(_formType);
         string strColName = string.Empty;
 
@@ -494,7 +493,7 @@ public partial class Correction_Deduction : BasePage
 
         UpdateStatus(currentPageIndex, row_count, pageSize);
 
-        //To Disable reset and calculate total controls if Last Page
+        //Show the selection controls only when not showing all records
         ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
@@ -526,7 +525,7 @@ public partial class Correction_Deduction : BasePage
         //To update the page status controls at the bottom.
         UpdateStatus(1, row_count, pageSize);
 
-        //To Disable reset and calculate total controls if Last Page
+        //Show the selection controls only when not showing all records
         ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
@@ -568,7 +567,7 @@ public partial class Correction_Deduction : BasePage
         //To update the page status controls at the bottom.
         UpdateStatus(previousPageIndex, totalRecordsCount, pageSize);
 
-        //To Disable reset and calculate total controls if Last Page
+        //Show the selection controls only when not showing all records
         ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
@@ -619,7 +618,7 @@ public partial class Correction_Deduction : BasePage
         //To update the page status controls at the bottom.
         UpdateStatus(newPageIndex, row_count, pageSize);
 
-        //To Disable reset and calculate total controls if Last Page
+        //Show the selection controls only when not showing all records
         ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
@@ -655,7 +654,7 @@ public partial class Correction_Deduction : BasePage
 
         //To update the page status controls at the bottom.
         UpdateStatus(currentPageIndex, totalRecordsCount, pageSize);
-        //To Disable reset and calculate total controls if Last Page
+        //Show the selection controls only when not showing all records
         ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
@@ -688,7 +687,7 @@ public partial class Correction_Deduction : BasePage
         //To update the page status controls at the bottom. 
         UpdateStatus(count, row_count, pageSize);
 
-        //To Disable reset and calculate total controls if Last Page
+        //Show the selection controls only when not showing all records
         ShowSelectionControls(!chkShowAllRecords.Checked);
     }
 
@@ -775,7 +774,7 @@ public partial class Correction_Deduction : BasePage
         txtUpdatedDedsGoToPage.Text = currentPageIndex.ToString();
     }
 
-    #region View Existing Deduction pagination functions
+    #region Updated Deduction pagination functions
 
     #region Updated Deduction
 
@@ -987,7 +986,7 @@ public partial class Correction_Deduction : BasePage
         txtBulkUpdateGoToPage.Text = currentPageIndex.ToString();
     }
 
-    #region View Existing Deduction pagination functions
+    #region Bulk Update Deduction pagination functions
 
     #region Bulk Update Deduction
 

@@ -20,7 +20,7 @@ public partial class Correction_Deduction : BasePage
        string _IsCorrEreturn = "";
 
         /// <summary>
-        /// Kept in the page's view state, so each user's page keeps its own count across postbacks.
+        /// Kept in the page's view state across postbacks.
         /// </summary>
         int totalDedRowCount
         {
@@ -30,7 +30,7 @@ public partial class Correction_Deduction : BasePage
         string filedDate = string.Empty;
         List<int> UpdatedItems=new List<int>();
         /// <summary>
-        /// Kept in the page's view state, so a search, open or close resets only this user's page.
+        /// Kept in the page's view state across postbacks.
         /// </summary>
         int editClicked
         {
@@ -96,8 +96,9 @@ public partial class Correction_Deduction : BasePage
         
         private int GetDeductionsCount()
         {
-            // Each search textbox is trimmed and converted before it is sent to the facade. The
-            // branch comes from the session, and the form type and quarter come from the fields.
+            // Each search textbox is converted before it is sent to the facade, the date boxes as
+            // typed and the others trimmed. The branch comes from the session, and the form type
+            // and quarter come from the fields.
             return (new CorrectionFacade()).GetUpdatedDedsCount(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter,
                                 hdnUpdateItems.Value, hdnDelete.Value, hdnExcludedItems.Value, hdnUnlinkedDedItems.Value,
                                 Common.ConvertToInt(txtSearchDedSerialNo.Text.Trim()), txtSearchName.Text.Trim(), Convert.ToInt32(ddlSearchPAN.SelectedItem.Value), txtSection.Text.Trim(), Common.ConvertToDouble(txtSearchAmountFrom.Text.Trim()), Common.ConvertToDouble(txtSearchAmountTo.Text.Trim()),

@@ -1,4 +1,4 @@
-// STAND-IN for the product's sign-in, which is not rebuilt here. It fills the session the way a signed-in
+// STAND-IN for the product's sign-in. It fills the session the way a signed-in
 // user's session is filled: the theme, the selected branch, the financial year and the user, from the
 // Web.config appSettings "SignIn.*". Registered as an HttpModule in Web.config.
 using System;

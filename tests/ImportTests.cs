@@ -34,7 +34,7 @@ namespace Tests
             p.Run("btnImportPopUp_Click");
         }
 
-        /// <summary>The 26Q statement of ExportTests (filed deductions 1 and 3 on challan 2) exported as IncomeTax; gives the Details sheet.</summary>
+        /// <summary>The 26Q statement of ExportTests (filed deductions 1 and 3, 1 on challan 2) exported as IncomeTax; gives the Details sheet.</summary>
         private static ISheet Exported(TestBranch b, out HSSFWorkbook workbook)
         {
             ExportTests.Statement(b, FormType.Form26, 9);

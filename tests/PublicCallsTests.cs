@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The page's public calls that no page code calls: ToDataTable, ConvertToRecordset, GetDeductorTypeID, Close_File.</summary>
+    /// <summary>The page's public calls: ToDataTable (the import also calls it), ConvertToRecordset, GetDeductorTypeID, Close_File.</summary>
     public class PublicCallsTests
     {
         public class Item
