@@ -905,24 +905,24 @@ public partial class Correction_Deduction : BasePage
     #region UI Controls Loading Methods
     private void LoadSection()
     {
-        List<TaxSections> ds = new DeductionFacade().GetTaxSections(SessionHelper.Current.SelectedBranchID, (int)this._formType, (int)this._quarter);
+        List<TaxSections> sections = new DeductionFacade().GetTaxSections(SessionHelper.Current.SelectedBranchID, (int)this._formType, (int)this._quarter);
         // For Form 24Q with 92A/92B allowed, sections with no short description show TaxName
         // instead of SectionName.
         if (hdnAllow92A92B.Value == "1" && this._formType == FormType.Form24Q)
         {
-            ds= ds.Select(ts => new TaxSections()
+            sections= sections.Select(ts => new TaxSections()
                             { SectionId = ts.SectionId, 
                               SectionName = ts.ShortDesc == string.Empty ? ts.TaxName + " - " + ts.Description : ts.SectionName + " - " + ts.ShortDesc
                             }).ToList();
         }
         else
         {
-            ds= ds.Select(ts => new TaxSections()
+            sections= sections.Select(ts => new TaxSections()
                                 { SectionId = ts.SectionId, 
                                   SectionName = ts.ShortDesc == string.Empty ? ts.SectionName + " - " + ts.Description : ts.SectionName + " - " + ts.ShortDesc
                                 }).ToList();
         }
-        chkSections.DataSource = ds;
+        chkSections.DataSource = sections;
         chkSections.DataTextField = "SectionName";
         chkSections.DataValueField = "SectionId";
         chkSections.DataBind();
@@ -931,11 +931,11 @@ public partial class Correction_Deduction : BasePage
 
     private void LoadChallanSerialNos()
     {
-        var ds = new CorrectionFacade().GetCorrChallanSlNos(SessionHelper.Current.SelectedBranchID, (int)this._formType, (int)this._quarter);
-        // Distinct works on the anonymous type by value, so each payment serial number appears
+        var challans = new CorrectionFacade().GetCorrChallanSlNos(SessionHelper.Current.SelectedBranchID, (int)this._formType, (int)this._quarter);
+        // Distinct works on the anonymous type by value, so each challan serial number appears
         // once. "Select" with value -1 is inserted at the top afterwards.
-        var distdt = ds.Select(ded => new { ChallanNo = ded.ChallanSerialNo }).ToList().Distinct();
-        ddlChaSlNo.DataSource = distdt;
+        var challanNos = challans.Select(ded => new { ChallanNo = ded.ChallanSerialNo }).ToList().Distinct();
+        ddlChaSlNo.DataSource = challanNos;
         ddlChaSlNo.DataTextField = "ChallanNo";
         ddlChaSlNo.DataValueField = "ChallanNo";
         ddlChaSlNo.DataBind();
