@@ -103,12 +103,11 @@ public partial class Correction_Deduction : BasePage
             editClicked = 0;
             chkShowAllRecords.Visible = new CorrectionFacade().IsNilReturn(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
 
-            List<eReturnBatchHeader> lstBatches = new List<eReturnBatchHeader>();
-            lstBatches = new CorrectionFacade().GetCorrDeductorDetails(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
+            List<eReturnBatchHeader> lstBatches = new CorrectionFacade().GetCorrDeductorDetails(SessionHelper.Current.SelectedBranchID, (int)_formType, (int)_quarter);
 
             if (lstBatches.Count > 0)
             {
-                eReturnBatchHeader ocorrDeductor = new eReturnBatchHeader();
+                eReturnBatchHeader ocorrDeductor;
                 // With a single batch the Normal one is used; with several, the first non-Normal
                 // one is used. First() throws if nothing matches the filter.
                 if (lstBatches.Count == 1)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Configuration;
@@ -58,8 +59,8 @@ namespace Tests
                 {
                     // As DeducteeSelected: the item's value "serial no|PAN" into hdnDeducteeSlNo and txtPAN; its text in txtName.
                     string item = Items(Correction_Deduction.GetCorrNonEmployees("jai ", 10)).Single();
-                    string[] value = item.Split(new[] { " = " }, 0)[1].Split('|');
-                    SaveDeductionTests.Fill(p, -1, int.Parse(value[0]), CorrectionStatus.Add, item.Split(new[] { " = " }, 0)[0], value[1], "9", "2000", "200", 1);
+                    string[] value = item.Split(new[] { " = " }, StringSplitOptions.None)[1].Split('|');
+                    SaveDeductionTests.Fill(p, -1, int.Parse(value[0]), CorrectionStatus.Add, item.Split(new[] { " = " }, StringSplitOptions.None)[0], value[1], "9", "2000", "200", 1);
                     p.Run("btnUpdate_Click");
                     Assert.True(p.Alerted("Record saved successfully."));
                 });
